@@ -1,0 +1,8 @@
+using MoreMountains.Tools;
+using UnityEngine;
+using UnityEngine.UI;
+
+public class LoginMenuControllerAB : MonoBehaviour
+{
+
+}

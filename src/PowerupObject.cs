@@ -1,0 +1,8 @@
+using UnityEngine;
+
+[CreateAssetMenu(menuName = "Cosmetics/PowerupObj", fileName = "PowerupObject")]
+public class PowerupObject : ScriptableObject
+{
+    public Powerup powerup;
+    public GameObject powerupPrefab;
+}
