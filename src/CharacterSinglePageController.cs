@@ -93,7 +93,7 @@ public class CharacterSinglePageController : MonoBehaviour
         }
     }
 
-    private void SpawnPurchasePopup(CharacterSkinObject skinObj)
+    public void SpawnPurchasePopup(CharacterSkinObject skinObj, bool isSkin = false)
     {
         GameObject SkinPopup = Instantiate(Resources.Load<GameObject>("CharacterPurchasePopup"));
         // Attaches five levels up, so this depends on the current UI hierarchy depth.
@@ -103,7 +103,7 @@ public class CharacterSinglePageController : MonoBehaviour
         // Zero offsets make the rect match its anchors exactly.
         SkinPopup.GetComponent<RectTransform>().offsetMin = new Vector2(0, 0);
         SkinPopup.GetComponent<RectTransform>().offsetMax = new Vector2(0, 0);
-        SkinPopup.GetComponent<CharacterPurchasePopupController>().SetupPopup(skinObj, false, this);
+        SkinPopup.GetComponent<CharacterPurchasePopupController>().SetupPopup(skinObj, isSkin, this);
     }
 
 }

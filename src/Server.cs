@@ -21,7 +21,7 @@ public class Server : Singleton<Server>
 	/// <summary>
 	/// Every endpoint path is appended directly to this base, so it must keep its trailing slash.
 	/// </summary>
-	string db = "https://game-backend.example/";
+	public string db = "https://game-backend.example/";
 
 	public IEnumerator RegisterPlayer(Dictionary<string,object> dict, GameObject loadingObj, Action <Dictionary<string, object>> returnPlayer)
     {

@@ -20,7 +20,7 @@ namespace MoreMountains.InfiniteRunnerEngine
 
         public bool restartNoMenu = false;
 
-        public ChractersObject charObject;
+        public CharacterObject charObject;
 
         public Sprite[] ALLCHARACTERSPRITES;
 

@@ -8,9 +8,9 @@ namespace MoreMountains.InfiniteRunnerEngine
 
         public void PurchaseDeal()
         {
-            // Needs a SetupCoinPurchase on this object and a Purchaser on purchaser; storeName is
+            // Needs a SetupCoinPurchase on this object and a GearShopScript on purchaser; storeName is
             // the product ID sent.
-            purchaser.GetComponent<Purchaser>().BuyProductID(GetComponent<SetupCoinPurchase>().coinItem.storeName);
+            purchaser.GetComponent<GearShopScript>().PurchaseProduct(GetComponent<SetupCoinPurchase>().coinItem.storeName, null);
         }
     }
 }

@@ -1,0 +1,7 @@
+[System.Serializable]
+public class ErrorLogEntry
+{
+    public int PlayerID;
+    public string Type;
+    public string Error;
+}

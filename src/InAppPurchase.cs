@@ -1,0 +1,6 @@
+[System.Serializable]
+public class InAppPurchase
+{
+    public string ProductID;
+    public long Gears;
+}

@@ -1,0 +1,6 @@
+[System.Serializable]
+public class LevelUp
+{
+    public int Level;
+    public int RequiredExp;
+}

@@ -1,0 +1,10 @@
+public class PlayerCosmetics
+{
+    public enum Rarity
+    {
+        Common,
+        Rare,
+        Epic,
+        Legendary
+    }
+}

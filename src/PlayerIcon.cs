@@ -1,0 +1,6 @@
+[System.Serializable]
+public class PlayerIcon
+{
+    public int PlayerIconID;
+    public string IconString;
+}

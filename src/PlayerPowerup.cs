@@ -1,0 +1,6 @@
+[System.Serializable]
+public class PlayerPowerup
+{
+    public Powerup Powerup;
+    public int Level;
+}

@@ -1,0 +1,5 @@
+[System.Serializable]
+public class PlayersBullet
+{
+    public PlayerBullet Bullet;
+}

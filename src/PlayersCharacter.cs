@@ -1,0 +1,5 @@
+[System.Serializable]
+public class PlayersCharacter
+{
+    public Character Character;
+}

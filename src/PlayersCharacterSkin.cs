@@ -1,0 +1,5 @@
+[System.Serializable]
+public class PlayersCharacterSkin
+{
+    public CharacterSkin CharacterSkin;
+}

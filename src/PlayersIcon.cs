@@ -1,0 +1,5 @@
+[System.Serializable]
+public class PlayersIcon
+{
+    public PlayerIcon Icon;
+}
