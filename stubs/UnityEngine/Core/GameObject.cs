@@ -52,7 +52,6 @@ namespace UnityEngine
         {
             var c = (Component)Activator.CreateInstance(type);
             c.gameObject = this;
-            c.name = name;
             components.Add(c);
             PlayerLoop.ComponentAdded(c);
             return c;
@@ -76,6 +75,8 @@ namespace UnityEngine
         internal GameObject gameObjectField;
 
         public GameObject gameObject { get => gameObjectField; internal set => gameObjectField = value; }
+        // As in Unity, a component's name is its GameObject's.
+        public override string name { get => gameObject.name; set => gameObject.name = value; }
         public Transform transform => gameObject.transform;
         public string tag { get => gameObject.tag; set => gameObject.tag = value; }
 
@@ -218,8 +219,10 @@ namespace UnityEngine
 
         public void SetInsetAndSizeFromParentEdge(Edge edge, float inset, float size)
         {
-            if (edge == Edge.Left || edge == Edge.Right) { sizeDelta.x = size; anchoredPosition = new Vector2(inset, anchoredPosition.y); }
-            else { sizeDelta.y = size; anchoredPosition = new Vector2(anchoredPosition.x, inset); }
+            // As in Unity: the anchors go to that edge and the pivot sits size * pivot inside the inset.
+            bool end = edge == Edge.Right || edge == Edge.Top;
+            if (edge == Edge.Left || edge == Edge.Right) { sizeDelta.x = size; anchorMin.x = anchorMax.x = end ? 1 : 0; anchoredPosition = new Vector2(end ? -inset - size * (1 - pivot.x) : inset + size * pivot.x, anchoredPosition.y); }
+            else { sizeDelta.y = size; anchorMin.y = anchorMax.y = end ? 1 : 0; anchoredPosition = new Vector2(anchoredPosition.x, end ? -inset - size * (1 - pivot.y) : inset + size * pivot.y); }
         }
 
         public void SetSizeWithCurrentAnchors(Axis axis, float size)
