@@ -5,10 +5,11 @@ using MoreMountains.Tools;
 public class QuitMenu : MonoBehaviour
 {
     /// <summary>
-    /// Re-enables the quit option on LoadUI before this dialog is removed.
+    /// Re-enables the quit option on LoadUI and map dragging before this dialog is removed.
     /// </summary>
     public void DestroyThis() {
         FindObjectOfType<LoadUI>().EnableQuit();
+        MapClickAndDrag.Instance.isDragAvail = true;
         Destroy(gameObject);
     }
 
