@@ -23,6 +23,8 @@ public abstract class GameTest : IDisposable
         PlayerLoop.Reset();
         PlayerPrefs.path = prefsPath;
         Debug.logs.Clear();
+        Facebook.Unity.FB.Reset();
+        UnityEngine.Advertisements.Advertisement.Reset();
     }
 
     public void Dispose()
