@@ -30,15 +30,14 @@ public class ActivateWeapon : PickableObject
                 print("WEAPONNAME MATCH");
                 // Cancels a running timer so a new pickup restarts the duration, though the weapon
                 // left on by the cancelled timer is not switched off by it.
-                StopAllCoroutines();
-                StartCoroutine(Activate(weapon));
+                weaponsController.StopAllCoroutines();
+                weaponsController.StartCoroutine(Activate(weapon));
             }
         }
     }
 
     /// <summary>
-    /// The coroutine runs on the pickup, so it ends if the pickup is disabled or destroyed, and the
-    /// weapon then stays active.
+    /// Runs on the character's weapons controller, since the pickup is switched off once picked.
     /// </summary>
     protected IEnumerator Activate(GameObject weapon)
     {

@@ -48,12 +48,13 @@ namespace MoreMountains.InfiniteRunnerEngine
             }
         }
 
-        // Shows or hides the game over screen; shown, it passes the run's results to the GameEndController.
+        // Shows or hides the game over screen; shown, it passes the run's results to its GameOverController texts and its GameEndController.
         public virtual void SetGameOverScreen(bool state, long points, long gears, int enemiesKilled, long distanceTravelled)
         {
             GameOverScreen.SetActive(state);
             if (state)
             {
+                GameOverScreen.GetComponentInChildren<GameOverController>()?.FillOutTexts(points, gears, enemiesKilled, distanceTravelled);
                 GameOverScreen.GetComponentInChildren<GameEndController>().OnDeath(points, gears, enemiesKilled, distanceTravelled);
             }
         }

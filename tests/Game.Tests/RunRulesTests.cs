@@ -1,0 +1,456 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Net.Http;
+using System.Text;
+using MoreMountains.InfiniteRunnerEngine;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+using TMPro;
+using UnityEngine;
+using UnityEngine.Playables;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+
+public class RunRulesTests : GameTest
+{
+    CharacterObject buddy;
+    GameObject shot;
+    LevelManager level;
+    GUIManager gui;
+    PlaneClickController plane;
+    ReviveScreenController revive;
+    TheEndController theEnd;
+    GameObject ad;
+
+    static TextMeshProUGUI Text(Component parent) => Make<TextMeshProUGUI>("Text", parent.transform);
+
+    // A player the backend holds, with the gears of an earlier run.
+    static Player Registered(long gears)
+    {
+        HttpClient http = new HttpClient();
+        JObject Post(string path, object body) => JObject.Parse(http.PostAsync(Backend.BaseUrl + path,
+            new StringContent(JsonConvert.SerializeObject(body), Encoding.UTF8, "application/json")).Result.Content.ReadAsStringAsync().Result);
+        int id = (int)Post("api/player/addnew", new { Username = NewName() })["player"]["PlayerID"];
+        return Post("api/player/endGame", new { playerID = id, gears, score = 0 })["player"].ToObject<Player>();
+    }
+
+    static JToken Stored() => JObject.Parse(Backend.GetPlayer(PlayerInformation.Instance.player.PlayerID))["player"];
+
+    // The managers kept across loads with the player's data, and the equipped character's prefab with its weapons.
+    void Player(Player player, int powerupLevel = 1)
+    {
+        Services();
+        PlayerInformation info = PlayerInformation.Instance;
+        info.gameObject.AddComponent<ManagerScript>();
+        (info.player, info.settings, info.icons) = (player, new PlayerSettings { SFXLevel = 1 }, new PlayersIcons { CurrentIconID = 1 });
+        (info.characters, info.bullets) = (new PlayersCharacters { CurrentCharacterID = 1 }, new PlayersBullets { CurrentBulletID = 1 });
+        info.powerups = new PlayerPowerups { Powerups = new[] { 3, 4 }.Select(id => new PlayerPowerup { Powerup = new Powerup { PowerupID = id }, Level = powerupLevel }).ToList() };
+        Make<AudioSource>("Music").gameObject.AddComponent<MusicController>();
+        shot = Prefab("Shot", p => p.AddComponent<Bullet1_Script>().distanceInTime = 100f);
+        Bullets pellets = ScriptableObject.CreateInstance<Bullets>();
+        (pellets.fireRate, pellets.speed, pellets.distance, pellets.damageMin, pellets.damageMax) = (0.5f, 6f, 3f, 2, 3);
+        GameObject pellet = Prefab("Pellet", p =>
+        {
+            p.AddComponent<AmmoHolder>().bullet = pellets;
+            p.AddComponent<BulletMoveStraight>();
+            (p.AddComponent<BoxCollider2D>().isTrigger, p.GetComponent<BoxCollider2D>().size) = (true, new Vector2(0.2f, 0.2f));
+        });
+        buddy = ScriptableObject.CreateInstance<CharacterObject>();
+        buddy.character = new Character { CharacterID = 1 };
+        buddy.charPrefab = Prefab("Buddy", p =>
+        {
+            p.tag = "Player";
+            p.AddComponent<BoxCollider2D>();
+            p.AddComponent<CaveRacer>();
+            WeaponScript gun = Make<WeaponScript>("Gun", p.transform);
+            (gun.sprayTransform, gun.sprayPrefab, gun.bulletSoundFX) = (Make("Spray", gun.transform).transform, Prefab("SprayFx", s => { }), new AudioClip());
+            p.AddComponent<WeaponController>().weapons = new List<WeaponScript> { gun };
+            OnCharacterWeaponsController weapons = Make<OnCharacterWeaponsController>("Weapons", p.transform);
+            weapons.inGameWeapons = new[] { Make<BasicWeaponScript>("BasicGun", weapons.transform), Make<TripleWeaponScript>("TripleGun", weapons.transform) }
+                .Select(w => { (w.bullet, w.bulletPosition) = (pellet, w.gameObject); return w.gameObject; }).ToArray();
+            foreach (GameObject weapon in weapons.inGameWeapons.Append(gun.gameObject))
+            {
+                weapon.transform.localPosition = new Vector3(1, 0);
+                weapon.SetActive(false);
+            }
+        });
+    }
+
+    // The level scene: its managers, the character list, the run's counters and the hub's plane that starts the run.
+    void Level()
+    {
+        Make<GameManager>();
+        CharactersController characters = Make<CharactersController>();
+        (characters.characters, characters.characterSkins) = (new List<CharacterObject> { buddy }, new List<CharacterSkinObject>());
+        level = Make<LevelManager>();
+        (level.StartingPosition, level.SpeedAcceleration, level.PointsPerSecond) = (Make("Start").transform, 0f, 0f);
+        gui = Make<GUIManager>();
+        (gui.PointsText, gui.CoinsText, gui.LivesText) = (Text(gui), Text(gui), Text(gui));
+        Make<AudioSource>("Sounds").gameObject.AddComponent<SoundsController>();
+        Make<PlayerBulletsController>().playerBullets = new List<PlayerBulletObject> { ScriptableObject.CreateInstance<PlayerBulletObject>() };
+        (PlayerBulletsController.Instance.playerBullets[0].bullet, PlayerBulletsController.Instance.playerBullets[0].bulletPrefabs) = (new PlayerBullet { PlayerBulletID = 1 }, new List<GameObject> { shot });
+        plane = Make<PlaneClickController>("Plane");
+        (plane.newMap, plane.playerUI, plane.inGameStats) = (Make("Map"), Make("PlayerUI"), Make("InGameStats"));
+    }
+
+    CaveRacer StartRun(int powerupLevel = 1, Player player = null)
+    {
+        Player(player ?? new Player(), powerupLevel);
+        Level();
+        PlayerLoop.Step();
+        plane.PlaneClick();
+        return (CaveRacer)level.CurrentPlayableCharacters[0];
+    }
+
+    // The game over screen as its prefab wires it: the texts, the revive screen with its ad button, and the end screen.
+    void Screens()
+    {
+        GameObject over = gui.GameOverScreen = Make("GameOver");
+        GameOverController texts = over.AddComponent<GameOverController>();
+        (texts.scoreText, texts.gearsText, texts.killedText, texts.totalText) = (Text(texts), Text(texts), Text(texts), Text(texts));
+        GameEndController end = Make<GameEndController>("End", over.transform);
+        revive = end.reviveScreenController = Make<ReviveScreenController>("Revive", over.transform);
+        theEnd = end.gameEndController = revive.endGameScreen = Make<TheEndController>("TheEnd", over.transform);
+        (revive.endGameController, revive.GearsCost, revive.iconImage, revive.timerImage) = (end, 100, Make<Image>("Icon", revive.transform), Make<Image>("Timer", revive.transform));
+        revive.reviveButton = Make<Button>("Revive", revive.transform);
+        revive.reviveButton.onClick.AddPersistentListener(revive.BuyRevive);
+        ad = Make<AdButtonManager>("Ad", revive.transform).gameObject;
+        (theEnd.allStuff, theEnd.tickUpSeconds, theEnd.expBar, theEnd.levelFrame) = (Make("All", theEnd.transform), 1, Make<Image>("Bar", theEnd.transform), Make<Image>("Star", theEnd.transform));
+        (theEnd.pointsText, theEnd.gearsText, theEnd.enemiesKilledText, theEnd.currLevelText, theEnd.toNextLevelText) = (Text(theEnd), Text(theEnd), Text(theEnd), Text(theEnd), Text(theEnd));
+        theEnd.levelupBarFrames = new List<Sprite> { new Sprite(), new Sprite(), new Sprite() };
+        Make<LevelUpController>().levelUpsList = new List<LevelUp> { new LevelUp { Level = 1, RequiredExp = 100 }, new LevelUp { Level = 2, RequiredExp = 250 } };
+        PlayerIconObject icon = ScriptableObject.CreateInstance<PlayerIconObject>();
+        (icon.icon, icon.playerIconSprite) = (new PlayerIcon { PlayerIconID = 1 }, new Sprite());
+        Make<PlayerIconsController>().playerIcons = new List<PlayerIconObject> { icon };
+        over.SetActive(false);
+    }
+
+    static T Pickup<T>(float x = 0f, float y = 0f) where T : Component
+    {
+        T pickup = Make<T>();
+        pickup.gameObject.AddComponent<BoxCollider2D>().isTrigger = true;
+        pickup.transform.position = new Vector3(x, y);
+        return pickup;
+    }
+
+    static void PickWeapon()
+    {
+        WeaponPickup pickup = Pickup<WeaponPickup>();
+        (pickup.speed, pickup.waitTime) = (0.5f, 0.25f);
+    }
+
+    static EnemyController Enemy(float x, float health, int points = 100, Transform parent = null)
+    {
+        GameObject go = Make("Enemy", parent);
+        (go.tag, go.transform.position) = ("Enemy", new Vector3(x, 0));
+        go.AddComponent<SpriteRenderer>();
+        go.AddComponent<BoxCollider2D>().isTrigger = true;
+        EnemyController enemy = go.AddComponent<EnemyController>();
+        (enemy.health, enemy.pointWorth, enemy.explosionPrefab) = (health, points, Prefab("Explosion", p => { }));
+        return enemy;
+    }
+
+    [Theory]
+    [InlineData(1, 4f, 5f)]
+    [InlineData(5, 9f, 8f)]
+    [InlineData(0, 2f, 3f)]
+    public void C6_boost_pickup_multiplies_the_speed_for_the_time_of_its_level(int powerupLevel, float multiplier, float seconds)
+    {
+        StartRun(powerupLevel);
+        BoostPowerupController boost = Pickup<BoostPowerupController>();
+        (boost.speedMultiplier, boost.duration) = (2f, 3f);
+        PlayerLoop.Step();
+        Assert.False(boost.gameObject.activeSelf);
+        Assert.Equal(10f * multiplier, level.Speed);
+        PlayerLoop.Run(seconds - 0.1f);
+        Assert.Equal(10f * multiplier, level.Speed);
+        PlayerLoop.Run(0.2f);
+        Assert.Equal(10f, level.Speed);
+    }
+
+    [Fact]
+    public void C7_weapon_pickup_fires_the_equipped_bullet_in_two_lanes_for_its_level_time_and_a_second_one_refreshes_it()
+    {
+        CaveRacer racer = StartRun();
+        WeaponScript gun = racer.GetComponent<WeaponController>().weapons[0];
+        PickWeapon();
+        PlayerLoop.Step();
+        Assert.True(gun.gameObject.activeSelf);
+        Assert.Equal(1, gun.sprayTransform.childCount);
+        PlayerLoop.Run(0.8f);
+        Assert.Equal(new[] { 0.3f, -0.3f }, Object.FindObjectsOfType<Bullet1_Script>().Select(b => b.transform.position.y));
+        Assert.All(Object.FindObjectsOfType<Bullet1_Script>(), b => Assert.Equal(1f, b.transform.position.x));
+
+        PlayerLoop.Run(1.2f);
+        PickWeapon();
+        PlayerLoop.Step(2);
+        Assert.Equal(500f, GameManager.Instance.Points);
+        Assert.Equal(1, gun.sprayTransform.childCount);
+        PlayerLoop.Run(6.5f);
+        Assert.True(gun.gameObject.activeSelf);
+        PlayerLoop.Run(1.6f);
+        Assert.False(gun.gameObject.activeSelf);
+        Assert.Equal(0, gun.sprayTransform.childCount);
+    }
+
+    [Fact]
+    public void C7_named_weapon_pickup_switches_the_character_weapon_on_for_its_duration()
+    {
+        CaveRacer racer = StartRun();
+        GameObject[] weapons = racer.GetComponentInChildren<OnCharacterWeaponsController>().inGameWeapons;
+        EnemyController enemy = Enemy(3f, 100f);
+        ActivateWeapon pickup = Pickup<ActivateWeapon>();
+        (pickup.weaponName, pickup.duration) = ("Basic", 2);
+        PlayerLoop.Step();
+        Assert.Equal(new[] { true, false }, weapons.Select(w => w.activeSelf));
+        PlayerLoop.Run(0.8f);
+        Assert.InRange(enemy.health, 97f, 98f);
+        enemy.gameObject.SetActive(false);
+        PlayerLoop.Run(1.3f);
+        Assert.False(weapons[0].activeSelf);
+        Assert.All(Object.FindObjectsOfType<BulletMoveStraight>(), b => Assert.InRange(b.transform.position.x, 1f, 4.1f));
+
+        PlayerLoop.Run(1f);
+        pickup = Pickup<ActivateWeapon>();
+        (pickup.weaponName, pickup.duration) = ("Triple", 2);
+        PlayerLoop.Run(1f);
+        Assert.True(weapons[1].activeSelf);
+        Assert.Empty(Object.FindObjectsOfType<BulletMoveStraight>());
+    }
+
+    [Theory]
+    [InlineData(1, 1f)]
+    [InlineData(3, 4f)]
+    [InlineData(5, 10f)]
+    [InlineData(0, 1f)]
+    public void C8_player_bullet_damage_follows_the_weapon_level_and_a_kill_scores(int powerupLevel, float damage)
+    {
+        StartRun(powerupLevel);
+        EnemyController enemy = Enemy(5f, 10f, 100, Make("Group").transform);
+        enemy.isChild = true;
+        Bullet1_Script bullet = Pickup<Bullet1_Script>(3f);
+        (bullet.moveSpeed, bullet.distanceInTime, bullet.bulletImpact) = (6f, 2f, Prefab("Impact", p => { }));
+        PlayerLoop.Run(0.5f);
+        Assert.True(bullet == null);
+        Assert.NotNull(GameObject.Find("Impact(Clone)"));
+        Assert.Equal(10f - damage, enemy.health);
+        Assert.Equal(damage < 10f, enemy.transform.parent.gameObject.activeSelf);
+        Assert.Equal(damage < 10f ? 0f : 100f, GameManager.Instance.Points);
+        Assert.Equal(damage < 10f ? 0 : 1, GameManager.Instance.KilledEnemies);
+        Assert.Equal(damage >= 10f, GameObject.Find("Explosion(Clone)") != null);
+    }
+
+    [Fact]
+    public void C8_shooters_fire_at_the_player_at_the_level_speed()
+    {
+        StartRun();
+        GameObject boi = Make("ShootBoi");
+        boi.transform.position = new Vector3(10f, 0.515f);
+        boi.AddComponent<Animator>();
+        (boi.AddComponent<ShootBoi>().amountOfAnimations, boi.GetComponent<ShootBoi>().movementSpeed) = (3, 5f);
+        ShootBoiController shooter = boi.AddComponent<ShootBoiController>();
+        (shooter.shootPos, shooter.projectileSpeed) = (Make("Muzzle", boi.transform).transform, 20f);
+        GameObject blast = Prefab("Blast", b => { });
+        shooter.projectile = Prefab("Aimed", p =>
+        {
+            p.AddComponent<ShootBoiBulletController>();
+            p.AddComponent<EnemyProjectileController>().explosionPrefab = blast;
+        });
+        TriBoiController tri = Make<TriBoiController>("TriBoi");
+        (tri.projectile, tri.projectileSpeed) = (Prefab("Tri", p => p.AddComponent<TriBoiBulletController>()), -30f);
+        PlayerLoop.Step();
+        Assert.InRange(boi.GetComponent<Animator>().GetInteger("AnimChoice"), 0, 2);
+        Assert.Equal(1.5f, boi.GetComponent<Animator>().speed);
+        Transform projectile = Find<ShootBoiBulletController>().transform;
+        Assert.Equal(180f, projectile.eulerAngles.z);
+        float x = projectile.position.x;
+        PlayerLoop.Step(6);
+        Assert.Equal(1.5f, x - projectile.position.x, 3);
+        Assert.Equal(new[] { 0f, 13.5f, 346.5f }, Object.FindObjectsOfType<TriBoiBulletController>().Select(b => b.transform.eulerAngles.z).OrderBy(z => z));
+
+        PlayerLoop.Run(5f);
+        Assert.Null(Find<ShootBoiBulletController>());
+        Assert.NotNull(GameObject.Find("Blast(Clone)"));
+    }
+
+    [Fact]
+    public void C8_enemies_move_at_the_level_speed_and_leave_when_their_timeline_ends()
+    {
+        CaveRacer racer = StartRun();
+        GameObject group = Make("Group");
+        GameObject flyer = Make("Flyer", group.transform);
+        flyer.AddComponent<Animator>();
+        PlayableDirector director = flyer.AddComponent<PlayableDirector>();
+        PlayableAsset path = ScriptableObject.CreateInstance<PlayableAsset>();
+        path.duration = 3;
+        EnemyAnimations animations = flyer.AddComponent<EnemyAnimations>();
+        (animations.playableAnimations, animations.useDirectors, animations.useTriggers) = (new List<PlayableAsset> { path }, true, true);
+        (animations.amountOfAnimations, animations.movementSpeed, animations.isChild) = (2, 10f, true);
+        MovingObject bat = Make<MovingObject>("Bat");
+        BackgroundEnemyController background = bat.gameObject.AddComponent<BackgroundEnemyController>();
+        (background.minSpeed, background.maxSpeed, background.minScale, background.maxScale) = (5f, 10f, 1f, 2f);
+        Pickup<BomberManController>();
+        PlayerLoop.Step();
+        Assert.Equal((2f, 2.0), (flyer.GetComponent<Animator>().speed, director.playableGraph.GetRootPlayable(0).GetSpeed()));
+        Assert.InRange(flyer.GetComponent<Animator>().GetInteger("AnimChoice"), 0, 1);
+        Assert.InRange(bat.Speed, 5f, 10f);
+        Assert.InRange(bat.transform.localScale.x, 1f, 2f);
+        Assert.Equal(bat.transform.localScale.x, bat.transform.localScale.y);
+        float x = bat.transform.position.x;
+        PlayerLoop.Step(60);
+        Assert.Equal(-bat.Speed, bat.transform.position.x - x, 2);
+        Assert.True(racer != null && group.activeSelf);
+        PlayerLoop.Run(0.5f);
+        Assert.False(group.activeSelf);
+    }
+
+    // What the run leaves: an enemy shot down for 1234 points and a coin of 57 gears, then a second on the clock.
+    void Play()
+    {
+        Enemy(2f, 1f, 1234);
+        Pickup<Bullet1_Script>(2f).bulletImpact = Prefab("Impact", p => { });
+        Pickup<Coin>().GearsToAdd = 57;
+        PlayerLoop.Run(1f);
+    }
+
+    [Fact]
+    public void C9_first_death_shows_the_revive_screen_whose_timer_leads_to_the_end_screen_with_the_server_results()
+    {
+        CaveRacer racer = StartRun(1, Registered(0));
+        Screens();
+        Play();
+        level.KillCharacter(racer);
+        Assert.True(gui.GameOverScreen.activeSelf && revive.gameObject.activeSelf && ad.activeSelf);
+        Assert.False(theEnd.gameObject.activeSelf || revive.reviveButton.interactable);
+        Assert.Same(PlayerIconsController.Instance.playerIcons[0].playerIconSprite, revive.iconImage.sprite);
+        PlayerLoop.Run(5f);
+        GameOverController texts = gui.GameOverScreen.GetComponent<GameOverController>();
+        string[] results = { 1234.ToString("N0"), "57", "1", ((long)level.DistanceTraveled).ToString("N0") };
+        Assert.Equal(results, new[] { texts.scoreText, texts.gearsText, texts.killedText, texts.totalText }.Select(t => t.text));
+        Assert.InRange(revive.timerImage.fillAmount, 0.45f, 0.55f);
+
+        Assert.True(PlayerLoop.RunUntil(() => theEnd.allStuff.activeInHierarchy, 6f));
+        Assert.False(revive.gameObject.activeSelf);
+        Assert.Equal(results.Take(3), new[] { theEnd.pointsText, theEnd.gearsText, theEnd.enemiesKilledText }.Select(t => t.text));
+        Assert.Equal((1234, 57, 1, 2, 23), ((int)Stored()["TotalScore"], (int)Stored()["Gears"], (int)Stored()["TotalKills"], (int)Stored()["Level"], (int)Stored()["Experience"]));
+        Assert.True(PlayerLoop.RunUntil(() => theEnd.toNextLevelText.text != "", 3f));
+        Assert.Equal(("23/250", "2", 23f / 250f), (theEnd.toNextLevelText.text, theEnd.currLevelText.text, theEnd.expBar.fillAmount));
+        Assert.Same(theEnd.levelupBarFrames[0], theEnd.levelFrame.sprite);
+    }
+
+    [Fact]
+    public void C9_bought_revive_resumes_the_run_and_the_next_death_goes_straight_to_the_end_screen()
+    {
+        CaveRacer racer = StartRun(1, Registered(300));
+        Screens();
+        PlayerLoop.Step();
+        level.KillCharacter(racer);
+        revive.reviveButton.Click();
+        Assert.True(PlayerLoop.RunUntil(() => GameManager.Instance.Revived, 2f));
+        Assert.Equal((200L, 200), (PlayerInformation.Instance.player.Gears, (int)Stored()["Gears"]));
+        Assert.False(gui.GameOverScreen.activeSelf);
+        Assert.Equal((GameManager.GameStatus.GameInProgress, 10f, 1), (GameManager.Instance.Status, level.Speed, level.CurrentPlayableCharacters.Count));
+
+        PlayerLoop.Step();
+        level.KillCharacter(level.CurrentPlayableCharacters[0]);
+        Assert.False(revive.gameObject.activeSelf || ad.activeSelf);
+        Assert.True(PlayerLoop.RunUntil(() => theEnd.allStuff.activeInHierarchy, 2f));
+        Assert.Equal(1, (int)Stored()["Level"]);
+    }
+
+    [Theory]
+    [InlineData(true)]
+    [InlineData(false)]
+    public void C9_end_screen_restarts_the_run_at_once_or_goes_back_to_the_map(bool restart)
+    {
+        Player(new Player());
+        SceneManager.RegisterScene("_LEVEL", Level);
+        SceneManager.LoadScene("_LEVEL");
+        PlayerLoop.Step(2);
+        GameEndController end = Make<GameEndController>();
+        if (restart)
+        {
+            end.RestartLevel();
+        }
+        else
+        {
+            end.BackToMenu();
+        }
+        PlayerLoop.Step(3);
+        Assert.Equal(restart ? GameManager.GameStatus.GameInProgress : GameManager.GameStatus.BeforeGameStart, GameManager.Instance.Status);
+        Assert.Equal(restart ? 1 : 0, level.CurrentPlayableCharacters.Count);
+        Assert.Equal(restart, !plane.newMap.activeSelf);
+        Assert.False(PlayerInformation.Instance.restartNoMenu);
+    }
+
+    [Fact]
+    public void C10_kills_score_times_the_points_multiplier_until_its_timed_reset_which_a_new_one_restarts()
+    {
+        StartRun();
+        GameManager game = GameManager.Instance;
+        game.SetPointsMultiplier(2f, 3f);
+        Enemy(5f, 1f).TakeDamage(1f);
+        PlayerLoop.Run(2f);
+        game.SetPointsMultiplier(3f, 3f);
+        PlayerLoop.Run(2f);
+        Enemy(5f, 1f).TakeDamage(1f);
+        PlayerLoop.Run(1.1f);
+        Enemy(5f, 1f).TakeDamage(1f);
+        Assert.Equal((600f, 3), (game.Points, game.KilledEnemies));
+        Assert.Equal(600.ToString("N0"), gui.PointsText.text);
+    }
+
+    [Fact]
+    public void C10_gears_truncate_after_the_coin_multiplier_until_its_timed_reset()
+    {
+        StartRun();
+        Make<PowerupPanelController>().powerupPrefab = Prefab("PowerupIcon", p => { for (int i = 0; i < 3; i++) Make<Image>("Image", p.transform); });
+        PlayerLoop.Step();
+        GameManager.Instance.SetCoinMultiplier(1.5f, 2f, null);
+        Pickup<Coin>().GearsToAdd = 3;
+        PlayerLoop.Run(2.1f);
+        Pickup<Coin>().GearsToAdd = 3;
+        PlayerLoop.Step();
+        Assert.Equal("7", gui.CoinsText.text);
+    }
+
+    [Fact]
+    public void C10_pause_stops_distance_and_timers_and_resume_gives_back_the_time_scale()
+    {
+        StartRun();
+        GameManager game = GameManager.Instance;
+        game.SetTimeScale(1.5f);
+        game.SetPointsMultiplier(2f, 1.5f);
+        game.Pause();
+        float distance = level.DistanceTraveled;
+        PlayerLoop.Step(120);
+        Assert.Equal((0f, distance, 2f), (Time.timeScale, level.DistanceTraveled, game.PointMultiplier));
+        game.Pause();
+        Assert.Equal(1.5f, Time.timeScale);
+        game.Pause();
+        Make<LevelSelector>().Resume();
+        Assert.Equal(1.5f, Time.timeScale);
+        PlayerLoop.Step(58);
+        Assert.Equal((2f, 14.5f), (game.PointMultiplier, (float)System.Math.Round(level.DistanceTraveled - distance, 3)));
+        PlayerLoop.Step(3);
+        Assert.Equal(1f, game.PointMultiplier);
+    }
+
+    [Fact]
+    public void C10_lives_start_full_and_reset_clears_the_run_counters()
+    {
+        StartRun();
+        GameManager game = GameManager.Instance;
+        Assert.Equal("3", gui.LivesText.text);
+        game.LoseLives(1);
+        Assert.Equal("2", gui.LivesText.text);
+        Enemy(5f, 1f).TakeDamage(1f);
+        Pickup<Coin>().GearsToAdd = 5;
+        game.SetPointsMultiplier(2f, 10f);
+        PlayerLoop.Run(1f);
+        game.Reset();
+        Assert.Equal((0f, 0L, 0, 1f), (game.Points, game.Gears, game.KilledEnemies, game.PointMultiplier));
+        Assert.Equal((10f, 0f, "0", "0"), (level.Speed, level.DistanceTraveled, gui.PointsText.text, gui.CoinsText.text));
+    }
+}
