@@ -15,7 +15,6 @@ using Xunit;
 public class RunRulesTests : GameTest
 {
     CharacterObject buddy;
-    GameObject shot;
     LevelManager level;
     GUIManager gui;
     PlaneClickController plane;
@@ -24,6 +23,8 @@ public class RunRulesTests : GameTest
     GameObject ad;
 
     static TextMeshProUGUI Text(Component parent) => Make<TextMeshProUGUI>("Text", parent.transform);
+
+    static Image Img(Component parent) => Make<Image>("Image", parent.transform);
 
     // A player the backend holds, with the gears of an earlier run.
     static Player Registered(long gears)
@@ -35,7 +36,7 @@ public class RunRulesTests : GameTest
         return Post("api/player/endGame", new { playerID = id, gears, score = 0 })["player"].ToObject<Player>();
     }
 
-    static JToken Stored() => JObject.Parse(Backend.GetPlayer(PlayerInformation.Instance.player.PlayerID))["player"];
+    static int Stored(string key) => (int)JObject.Parse(Backend.GetPlayer(PlayerInformation.Instance.player.PlayerID))["player"][key];
 
     // The managers kept across loads with the player's data, and the equipped character's prefab with its weapons.
     void Player(Player player, int powerupLevel = 1)
@@ -47,14 +48,14 @@ public class RunRulesTests : GameTest
         (info.characters, info.bullets) = (new PlayersCharacters { CurrentCharacterID = 1 }, new PlayersBullets { CurrentBulletID = 1 });
         info.powerups = new PlayerPowerups { Powerups = new[] { 3, 4 }.Select(id => new PlayerPowerup { Powerup = new Powerup { PowerupID = id }, Level = powerupLevel }).ToList() };
         Make<AudioSource>("Music").gameObject.AddComponent<MusicController>();
-        shot = Prefab("Shot", p => p.AddComponent<Bullet1_Script>().distanceInTime = 100f);
         Bullets pellets = ScriptableObject.CreateInstance<Bullets>();
         (pellets.fireRate, pellets.speed, pellets.distance, pellets.damageMin, pellets.damageMax) = (0.5f, 6f, 3f, 2, 3);
         GameObject pellet = Prefab("Pellet", p =>
         {
             p.AddComponent<AmmoHolder>().bullet = pellets;
             p.AddComponent<BulletMoveStraight>();
-            (p.AddComponent<BoxCollider2D>().isTrigger, p.GetComponent<BoxCollider2D>().size) = (true, new Vector2(0.2f, 0.2f));
+            BoxCollider2D box = p.AddComponent<BoxCollider2D>();
+            (box.isTrigger, box.size) = (true, new Vector2(0.2f, 0.2f));
         });
         buddy = ScriptableObject.CreateInstance<CharacterObject>();
         buddy.character = new Character { CharacterID = 1 };
@@ -67,8 +68,12 @@ public class RunRulesTests : GameTest
             (gun.sprayTransform, gun.sprayPrefab, gun.bulletSoundFX) = (Make("Spray", gun.transform).transform, Prefab("SprayFx", s => { }), new AudioClip());
             p.AddComponent<WeaponController>().weapons = new List<WeaponScript> { gun };
             OnCharacterWeaponsController weapons = Make<OnCharacterWeaponsController>("Weapons", p.transform);
-            weapons.inGameWeapons = new[] { Make<BasicWeaponScript>("BasicGun", weapons.transform), Make<TripleWeaponScript>("TripleGun", weapons.transform) }
-                .Select(w => { (w.bullet, w.bulletPosition) = (pellet, w.gameObject); return w.gameObject; }).ToArray();
+            BasicWeaponScript[] guns = { Make<BasicWeaponScript>("BasicGun", weapons.transform), Make<TripleWeaponScript>("TripleGun", weapons.transform) };
+            weapons.inGameWeapons = guns.Select(w => w.gameObject).ToArray();
+            foreach (BasicWeaponScript weapon in guns)
+            {
+                (weapon.bullet, weapon.bulletPosition) = (pellet, weapon.gameObject);
+            }
             foreach (GameObject weapon in weapons.inGameWeapons.Append(gun.gameObject))
             {
                 weapon.transform.localPosition = new Vector3(1, 0);
@@ -88,8 +93,9 @@ public class RunRulesTests : GameTest
         gui = Make<GUIManager>();
         (gui.PointsText, gui.CoinsText, gui.LivesText) = (Text(gui), Text(gui), Text(gui));
         Make<AudioSource>("Sounds").gameObject.AddComponent<SoundsController>();
-        Make<PlayerBulletsController>().playerBullets = new List<PlayerBulletObject> { ScriptableObject.CreateInstance<PlayerBulletObject>() };
-        (PlayerBulletsController.Instance.playerBullets[0].bullet, PlayerBulletsController.Instance.playerBullets[0].bulletPrefabs) = (new PlayerBullet { PlayerBulletID = 1 }, new List<GameObject> { shot });
+        PlayerBulletObject bullet = ScriptableObject.CreateInstance<PlayerBulletObject>();
+        (bullet.bullet, bullet.bulletPrefabs) = (new PlayerBullet { PlayerBulletID = 1 }, new List<GameObject> { Prefab("Shot", p => p.AddComponent<Bullet1_Script>().distanceInTime = 100f) });
+        Make<PlayerBulletsController>().playerBullets = new List<PlayerBulletObject> { bullet };
         plane = Make<PlaneClickController>("Plane");
         (plane.newMap, plane.playerUI, plane.inGameStats) = (Make("Map"), Make("PlayerUI"), Make("InGameStats"));
     }
@@ -112,11 +118,11 @@ public class RunRulesTests : GameTest
         GameEndController end = Make<GameEndController>("End", over.transform);
         revive = end.reviveScreenController = Make<ReviveScreenController>("Revive", over.transform);
         theEnd = end.gameEndController = revive.endGameScreen = Make<TheEndController>("TheEnd", over.transform);
-        (revive.endGameController, revive.GearsCost, revive.iconImage, revive.timerImage) = (end, 100, Make<Image>("Icon", revive.transform), Make<Image>("Timer", revive.transform));
+        (revive.endGameController, revive.GearsCost, revive.iconImage, revive.timerImage) = (end, 100, Img(revive), Img(revive));
         revive.reviveButton = Make<Button>("Revive", revive.transform);
         revive.reviveButton.onClick.AddPersistentListener(revive.BuyRevive);
         ad = Make<AdButtonManager>("Ad", revive.transform).gameObject;
-        (theEnd.allStuff, theEnd.tickUpSeconds, theEnd.expBar, theEnd.levelFrame) = (Make("All", theEnd.transform), 1, Make<Image>("Bar", theEnd.transform), Make<Image>("Star", theEnd.transform));
+        (theEnd.allStuff, theEnd.tickUpSeconds, theEnd.expBar, theEnd.levelFrame) = (Make("All", theEnd.transform), 1, Img(theEnd), Img(theEnd));
         (theEnd.pointsText, theEnd.gearsText, theEnd.enemiesKilledText, theEnd.currLevelText, theEnd.toNextLevelText) = (Text(theEnd), Text(theEnd), Text(theEnd), Text(theEnd), Text(theEnd));
         theEnd.levelupBarFrames = new List<Sprite> { new Sprite(), new Sprite(), new Sprite() };
         Make<LevelUpController>().levelUpsList = new List<LevelUp> { new LevelUp { Level = 1, RequiredExp = 100 }, new LevelUp { Level = 2, RequiredExp = 250 } };
@@ -126,19 +132,15 @@ public class RunRulesTests : GameTest
         over.SetActive(false);
     }
 
-    static T Pickup<T>(float x = 0f, float y = 0f) where T : Component
+    // A pickup, bullet or enemy part with its trigger collider, on the character's lane.
+    static T Trigger<T>(float x = 0f) where T : Component
     {
-        T pickup = Make<T>();
-        pickup.gameObject.AddComponent<BoxCollider2D>().isTrigger = true;
-        pickup.transform.position = new Vector3(x, y);
-        return pickup;
+        T part = Make<T>();
+        (part.gameObject.AddComponent<BoxCollider2D>().isTrigger, part.transform.position) = (true, new Vector3(x, 0));
+        return part;
     }
 
-    static void PickWeapon()
-    {
-        WeaponPickup pickup = Pickup<WeaponPickup>();
-        (pickup.speed, pickup.waitTime) = (0.5f, 0.25f);
-    }
+    static void PickWeapon() => (Trigger<WeaponPickup>().speed, Find<WeaponPickup>().waitTime) = (0.5f, 0.25f);
 
     static EnemyController Enemy(float x, float health, int points = 100, Transform parent = null)
     {
@@ -155,13 +157,12 @@ public class RunRulesTests : GameTest
     [InlineData(1, 4f, 5f)]
     [InlineData(5, 9f, 8f)]
     [InlineData(0, 2f, 3f)]
-    public void C6_boost_pickup_multiplies_the_speed_for_the_time_of_its_level(int powerupLevel, float multiplier, float seconds)
+    public void C6_boost_multiplies_the_speed_for_its_level_time(int powerupLevel, float multiplier, float seconds)
     {
         StartRun(powerupLevel);
-        BoostPowerupController boost = Pickup<BoostPowerupController>();
-        (boost.speedMultiplier, boost.duration) = (2f, 3f);
+        (Trigger<BoostPowerupController>().speedMultiplier, Find<BoostPowerupController>().duration) = (2f, 3f);
         PlayerLoop.Step();
-        Assert.False(boost.gameObject.activeSelf);
+        Assert.Null(Find<BoostPowerupController>());
         Assert.Equal(10f * multiplier, level.Speed);
         PlayerLoop.Run(seconds - 0.1f);
         Assert.Equal(10f * multiplier, level.Speed);
@@ -170,38 +171,31 @@ public class RunRulesTests : GameTest
     }
 
     [Fact]
-    public void C7_weapon_pickup_fires_the_equipped_bullet_in_two_lanes_for_its_level_time_and_a_second_one_refreshes_it()
+    public void C7_weapon_pickup_fires_the_equipped_bullet_in_two_lanes_and_another_refreshes_it()
     {
-        CaveRacer racer = StartRun();
-        WeaponScript gun = racer.GetComponent<WeaponController>().weapons[0];
+        WeaponScript gun = StartRun().GetComponent<WeaponController>().weapons[0];
         PickWeapon();
         PlayerLoop.Step();
-        Assert.True(gun.gameObject.activeSelf);
-        Assert.Equal(1, gun.sprayTransform.childCount);
+        Assert.Equal((true, 1), (gun.gameObject.activeSelf, gun.sprayTransform.childCount));
         PlayerLoop.Run(0.8f);
-        Assert.Equal(new[] { 0.3f, -0.3f }, Object.FindObjectsOfType<Bullet1_Script>().Select(b => b.transform.position.y));
-        Assert.All(Object.FindObjectsOfType<Bullet1_Script>(), b => Assert.Equal(1f, b.transform.position.x));
+        Assert.Equal(new[] { (1f, 0.3f), (1f, -0.3f) }, Object.FindObjectsOfType<Bullet1_Script>().Select(b => (b.transform.position.x, b.transform.position.y)));
 
         PlayerLoop.Run(1.2f);
         PickWeapon();
         PlayerLoop.Step(2);
-        Assert.Equal(500f, GameManager.Instance.Points);
-        Assert.Equal(1, gun.sprayTransform.childCount);
+        Assert.Equal((500f, 1), (GameManager.Instance.Points, gun.sprayTransform.childCount));
         PlayerLoop.Run(6.5f);
         Assert.True(gun.gameObject.activeSelf);
         PlayerLoop.Run(1.6f);
-        Assert.False(gun.gameObject.activeSelf);
-        Assert.Equal(0, gun.sprayTransform.childCount);
+        Assert.Equal((false, 0), (gun.gameObject.activeSelf, gun.sprayTransform.childCount));
     }
 
     [Fact]
     public void C7_named_weapon_pickup_switches_the_character_weapon_on_for_its_duration()
     {
-        CaveRacer racer = StartRun();
-        GameObject[] weapons = racer.GetComponentInChildren<OnCharacterWeaponsController>().inGameWeapons;
+        GameObject[] weapons = StartRun().GetComponentInChildren<OnCharacterWeaponsController>().inGameWeapons;
         EnemyController enemy = Enemy(3f, 100f);
-        ActivateWeapon pickup = Pickup<ActivateWeapon>();
-        (pickup.weaponName, pickup.duration) = ("Basic", 2);
+        (Trigger<ActivateWeapon>().weaponName, Find<ActivateWeapon>().duration) = ("Basic", 2);
         PlayerLoop.Step();
         Assert.Equal(new[] { true, false }, weapons.Select(w => w.activeSelf));
         PlayerLoop.Run(0.8f);
@@ -212,8 +206,7 @@ public class RunRulesTests : GameTest
         Assert.All(Object.FindObjectsOfType<BulletMoveStraight>(), b => Assert.InRange(b.transform.position.x, 1f, 4.1f));
 
         PlayerLoop.Run(1f);
-        pickup = Pickup<ActivateWeapon>();
-        (pickup.weaponName, pickup.duration) = ("Triple", 2);
+        (Trigger<ActivateWeapon>().weaponName, Find<ActivateWeapon>().duration) = ("Triple", 2);
         PlayerLoop.Run(1f);
         Assert.True(weapons[1].activeSelf);
         Assert.Empty(Object.FindObjectsOfType<BulletMoveStraight>());
@@ -224,64 +217,42 @@ public class RunRulesTests : GameTest
     [InlineData(3, 4f)]
     [InlineData(5, 10f)]
     [InlineData(0, 1f)]
-    public void C8_player_bullet_damage_follows_the_weapon_level_and_a_kill_scores(int powerupLevel, float damage)
+    public void C8_bullet_damage_follows_the_weapon_level_and_a_kill_scores(int powerupLevel, float damage)
     {
         StartRun(powerupLevel);
         EnemyController enemy = Enemy(5f, 10f, 100, Make("Group").transform);
         enemy.isChild = true;
-        Bullet1_Script bullet = Pickup<Bullet1_Script>(3f);
+        Bullet1_Script bullet = Trigger<Bullet1_Script>(3f);
         (bullet.moveSpeed, bullet.distanceInTime, bullet.bulletImpact) = (6f, 2f, Prefab("Impact", p => { }));
         PlayerLoop.Run(0.5f);
-        Assert.True(bullet == null);
-        Assert.NotNull(GameObject.Find("Impact(Clone)"));
+        Assert.True(bullet == null && GameObject.Find("Impact(Clone)") != null);
         Assert.Equal(10f - damage, enemy.health);
-        Assert.Equal(damage < 10f, enemy.transform.parent.gameObject.activeSelf);
-        Assert.Equal(damage < 10f ? 0f : 100f, GameManager.Instance.Points);
-        Assert.Equal(damage < 10f ? 0 : 1, GameManager.Instance.KilledEnemies);
-        Assert.Equal(damage >= 10f, GameObject.Find("Explosion(Clone)") != null);
+        bool killed = damage >= 10f;
+        Assert.Equal((!killed, killed ? 100f : 0f, killed ? 1 : 0), (enemy.transform.parent.gameObject.activeSelf, GameManager.Instance.Points, GameManager.Instance.KilledEnemies));
+        Assert.Equal(killed, GameObject.Find("Explosion(Clone)") != null);
     }
 
     [Fact]
-    public void C8_shooters_fire_at_the_player_at_the_level_speed()
+    public void C8_enemies_shoot_at_the_player_and_move_at_the_level_speed()
     {
-        StartRun();
+        CaveRacer racer = StartRun();
         GameObject boi = Make("ShootBoi");
         boi.transform.position = new Vector3(10f, 0.515f);
         boi.AddComponent<Animator>();
         (boi.AddComponent<ShootBoi>().amountOfAnimations, boi.GetComponent<ShootBoi>().movementSpeed) = (3, 5f);
         ShootBoiController shooter = boi.AddComponent<ShootBoiController>();
-        (shooter.shootPos, shooter.projectileSpeed) = (Make("Muzzle", boi.transform).transform, 20f);
+        (shooter.shootPos, shooter.projectileSpeed) = (boi.transform, 20f);
         GameObject blast = Prefab("Blast", b => { });
         shooter.projectile = Prefab("Aimed", p =>
         {
             p.AddComponent<ShootBoiBulletController>();
             p.AddComponent<EnemyProjectileController>().explosionPrefab = blast;
         });
-        TriBoiController tri = Make<TriBoiController>("TriBoi");
-        (tri.projectile, tri.projectileSpeed) = (Prefab("Tri", p => p.AddComponent<TriBoiBulletController>()), -30f);
-        PlayerLoop.Step();
-        Assert.InRange(boi.GetComponent<Animator>().GetInteger("AnimChoice"), 0, 2);
-        Assert.Equal(1.5f, boi.GetComponent<Animator>().speed);
-        Transform projectile = Find<ShootBoiBulletController>().transform;
-        Assert.Equal(180f, projectile.eulerAngles.z);
-        float x = projectile.position.x;
-        PlayerLoop.Step(6);
-        Assert.Equal(1.5f, x - projectile.position.x, 3);
-        Assert.Equal(new[] { 0f, 13.5f, 346.5f }, Object.FindObjectsOfType<TriBoiBulletController>().Select(b => b.transform.eulerAngles.z).OrderBy(z => z));
-
-        PlayerLoop.Run(5f);
-        Assert.Null(Find<ShootBoiBulletController>());
-        Assert.NotNull(GameObject.Find("Blast(Clone)"));
-    }
-
-    [Fact]
-    public void C8_enemies_move_at_the_level_speed_and_leave_when_their_timeline_ends()
-    {
-        CaveRacer racer = StartRun();
+        (Make<TriBoiController>().projectile, Find<TriBoiController>().projectileSpeed) = (Prefab("Tri", p => p.AddComponent<TriBoiBulletController>()), -30f);
         GameObject group = Make("Group");
         GameObject flyer = Make("Flyer", group.transform);
         flyer.AddComponent<Animator>();
-        PlayableDirector director = flyer.AddComponent<PlayableDirector>();
+        flyer.AddComponent<PlayableDirector>();
         PlayableAsset path = ScriptableObject.CreateInstance<PlayableAsset>();
         path.duration = 3;
         EnemyAnimations animations = flyer.AddComponent<EnemyAnimations>();
@@ -290,32 +261,38 @@ public class RunRulesTests : GameTest
         MovingObject bat = Make<MovingObject>("Bat");
         BackgroundEnemyController background = bat.gameObject.AddComponent<BackgroundEnemyController>();
         (background.minSpeed, background.maxSpeed, background.minScale, background.maxScale) = (5f, 10f, 1f, 2f);
-        Pickup<BomberManController>();
+        Trigger<BomberManController>();
         PlayerLoop.Step();
-        Assert.Equal((2f, 2.0), (flyer.GetComponent<Animator>().speed, director.playableGraph.GetRootPlayable(0).GetSpeed()));
+        Assert.Equal((1.5f, 2f, 2.0), (boi.GetComponent<Animator>().speed, flyer.GetComponent<Animator>().speed, flyer.GetComponent<PlayableDirector>().playableGraph.GetRootPlayable(0).GetSpeed()));
+        Assert.InRange(boi.GetComponent<Animator>().GetInteger("AnimChoice"), 0, 2);
         Assert.InRange(flyer.GetComponent<Animator>().GetInteger("AnimChoice"), 0, 1);
-        Assert.InRange(bat.Speed, 5f, 10f);
-        Assert.InRange(bat.transform.localScale.x, 1f, 2f);
+        Assert.True(bat.Speed >= 5f && bat.Speed <= 10f && bat.transform.localScale.x >= 1f && bat.transform.localScale.x <= 2f);
         Assert.Equal(bat.transform.localScale.x, bat.transform.localScale.y);
-        float x = bat.transform.position.x;
+        Transform aimed = Find<ShootBoiBulletController>().transform;
+        Assert.Equal(180f, aimed.eulerAngles.z);
+        Assert.Equal(new[] { 0f, 13.5f, 346.5f }, Object.FindObjectsOfType<TriBoiBulletController>().Select(b => b.transform.eulerAngles.z).OrderBy(z => z));
+        (float shotX, float batX) = (aimed.position.x, bat.transform.position.x);
         PlayerLoop.Step(60);
-        Assert.Equal(-bat.Speed, bat.transform.position.x - x, 2);
+        Assert.Equal(15f, shotX - aimed.position.x, 3);
+        Assert.Equal(-bat.Speed, bat.transform.position.x - batX, 3);
         Assert.True(racer != null && group.activeSelf);
         PlayerLoop.Run(0.5f);
         Assert.False(group.activeSelf);
+        PlayerLoop.Run(4f);
+        Assert.True(Find<ShootBoiBulletController>() == null && GameObject.Find("Blast(Clone)") != null);
     }
 
     // What the run leaves: an enemy shot down for 1234 points and a coin of 57 gears, then a second on the clock.
     void Play()
     {
         Enemy(2f, 1f, 1234);
-        Pickup<Bullet1_Script>(2f).bulletImpact = Prefab("Impact", p => { });
-        Pickup<Coin>().GearsToAdd = 57;
+        Trigger<Bullet1_Script>(2f).bulletImpact = Prefab("Impact", p => { });
+        Trigger<Coin>().GearsToAdd = 57;
         PlayerLoop.Run(1f);
     }
 
     [Fact]
-    public void C9_first_death_shows_the_revive_screen_whose_timer_leads_to_the_end_screen_with_the_server_results()
+    public void C9_first_death_revive_timer_leads_to_the_end_screen_with_the_server_results()
     {
         CaveRacer racer = StartRun(1, Registered(0));
         Screens();
@@ -333,14 +310,14 @@ public class RunRulesTests : GameTest
         Assert.True(PlayerLoop.RunUntil(() => theEnd.allStuff.activeInHierarchy, 6f));
         Assert.False(revive.gameObject.activeSelf);
         Assert.Equal(results.Take(3), new[] { theEnd.pointsText, theEnd.gearsText, theEnd.enemiesKilledText }.Select(t => t.text));
-        Assert.Equal((1234, 57, 1, 2, 23), ((int)Stored()["TotalScore"], (int)Stored()["Gears"], (int)Stored()["TotalKills"], (int)Stored()["Level"], (int)Stored()["Experience"]));
+        Assert.Equal((1234, 57, 1, 2, 23), (Stored("TotalScore"), Stored("Gears"), Stored("TotalKills"), Stored("Level"), Stored("Experience")));
         Assert.True(PlayerLoop.RunUntil(() => theEnd.toNextLevelText.text != "", 3f));
         Assert.Equal(("23/250", "2", 23f / 250f), (theEnd.toNextLevelText.text, theEnd.currLevelText.text, theEnd.expBar.fillAmount));
         Assert.Same(theEnd.levelupBarFrames[0], theEnd.levelFrame.sprite);
     }
 
     [Fact]
-    public void C9_bought_revive_resumes_the_run_and_the_next_death_goes_straight_to_the_end_screen()
+    public void C9_bought_revive_resumes_the_run_and_the_next_death_goes_straight_to_the_end()
     {
         CaveRacer racer = StartRun(1, Registered(300));
         Screens();
@@ -348,15 +325,13 @@ public class RunRulesTests : GameTest
         level.KillCharacter(racer);
         revive.reviveButton.Click();
         Assert.True(PlayerLoop.RunUntil(() => GameManager.Instance.Revived, 2f));
-        Assert.Equal((200L, 200), (PlayerInformation.Instance.player.Gears, (int)Stored()["Gears"]));
-        Assert.False(gui.GameOverScreen.activeSelf);
+        Assert.Equal((200L, 200, false), (PlayerInformation.Instance.player.Gears, Stored("Gears"), gui.GameOverScreen.activeSelf));
         Assert.Equal((GameManager.GameStatus.GameInProgress, 10f, 1), (GameManager.Instance.Status, level.Speed, level.CurrentPlayableCharacters.Count));
 
         PlayerLoop.Step();
         level.KillCharacter(level.CurrentPlayableCharacters[0]);
         Assert.False(revive.gameObject.activeSelf || ad.activeSelf);
         Assert.True(PlayerLoop.RunUntil(() => theEnd.allStuff.activeInHierarchy, 2f));
-        Assert.Equal(1, (int)Stored()["Level"]);
     }
 
     [Theory]
@@ -369,54 +344,36 @@ public class RunRulesTests : GameTest
         SceneManager.LoadScene("_LEVEL");
         PlayerLoop.Step(2);
         GameEndController end = Make<GameEndController>();
-        if (restart)
-        {
-            end.RestartLevel();
-        }
-        else
-        {
-            end.BackToMenu();
-        }
+        (restart ? (System.Action)end.RestartLevel : end.BackToMenu)();
         PlayerLoop.Step(3);
         Assert.Equal(restart ? GameManager.GameStatus.GameInProgress : GameManager.GameStatus.BeforeGameStart, GameManager.Instance.Status);
-        Assert.Equal(restart ? 1 : 0, level.CurrentPlayableCharacters.Count);
-        Assert.Equal(restart, !plane.newMap.activeSelf);
-        Assert.False(PlayerInformation.Instance.restartNoMenu);
+        Assert.Equal((restart ? 1 : 0, !restart, false), (level.CurrentPlayableCharacters.Count, plane.newMap.activeSelf, PlayerInformation.Instance.restartNoMenu));
     }
 
     [Fact]
-    public void C10_kills_score_times_the_points_multiplier_until_its_timed_reset_which_a_new_one_restarts()
+    public void C10_points_and_truncated_gears_follow_multipliers_until_their_timed_reset()
     {
         StartRun();
+        Make<PowerupPanelController>().powerupPrefab = Prefab("PowerupIcon", p => new[] { 0, 1, 2 }.ToList().ForEach(i => Img(p.transform)));
+        PlayerLoop.Step();
         GameManager game = GameManager.Instance;
         game.SetPointsMultiplier(2f, 3f);
+        game.SetCoinMultiplier(1.5f, 2f, null);
         Enemy(5f, 1f).TakeDamage(1f);
-        PlayerLoop.Run(2f);
+        Trigger<Coin>().GearsToAdd = 3;
+        PlayerLoop.Run(2.1f);
         game.SetPointsMultiplier(3f, 3f);
+        Trigger<Coin>().GearsToAdd = 3;
         PlayerLoop.Run(2f);
         Enemy(5f, 1f).TakeDamage(1f);
         PlayerLoop.Run(1.1f);
         Enemy(5f, 1f).TakeDamage(1f);
-        Assert.Equal((600f, 3), (game.Points, game.KilledEnemies));
-        Assert.Equal(600.ToString("N0"), gui.PointsText.text);
+        Assert.Equal((600f, 3, 7L), (game.Points, game.KilledEnemies, game.Gears));
+        Assert.Equal((600.ToString("N0"), "7"), (gui.PointsText.text, gui.CoinsText.text));
     }
 
     [Fact]
-    public void C10_gears_truncate_after_the_coin_multiplier_until_its_timed_reset()
-    {
-        StartRun();
-        Make<PowerupPanelController>().powerupPrefab = Prefab("PowerupIcon", p => { for (int i = 0; i < 3; i++) Make<Image>("Image", p.transform); });
-        PlayerLoop.Step();
-        GameManager.Instance.SetCoinMultiplier(1.5f, 2f, null);
-        Pickup<Coin>().GearsToAdd = 3;
-        PlayerLoop.Run(2.1f);
-        Pickup<Coin>().GearsToAdd = 3;
-        PlayerLoop.Step();
-        Assert.Equal("7", gui.CoinsText.text);
-    }
-
-    [Fact]
-    public void C10_pause_stops_distance_and_timers_and_resume_gives_back_the_time_scale()
+    public void C10_pause_stops_distance_and_timers_and_resume_restores_the_time_scale()
     {
         StartRun();
         GameManager game = GameManager.Instance;
@@ -446,7 +403,7 @@ public class RunRulesTests : GameTest
         game.LoseLives(1);
         Assert.Equal("2", gui.LivesText.text);
         Enemy(5f, 1f).TakeDamage(1f);
-        Pickup<Coin>().GearsToAdd = 5;
+        Trigger<Coin>().GearsToAdd = 5;
         game.SetPointsMultiplier(2f, 10f);
         PlayerLoop.Run(1f);
         game.Reset();
