@@ -73,7 +73,7 @@ public class LoginController : Singleton<LoginController>
             }
             else if (!string.IsNullOrEmpty(fbid))
             {
-                PlayerPrefs.SetString("fbid", player.FBID);
+                PlayerPrefs.SetString("fbID", player.FBID);
             }
         }));
     }
