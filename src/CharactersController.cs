@@ -27,6 +27,16 @@ public class CharactersController : Singleton<CharactersController>
     public List<Sprite> characterSelectedSprites;
     public List<Sprite> characterEquippedSprites;
 
+    // The hub asks the server for the catalogue when it loads; skins after characters.
+    void Start()
+    {
+        StartCoroutine(Server.Instance.GetAllCharacters(dbCharacters =>
+        {
+            BuildCharacterObjects(dbCharacters);
+            StartCoroutine(Server.Instance.GetAllCharacterSkins(BuildCharacterSkinObjects));
+        }));
+    }
+
     /// <summary>
     /// Appends "_default" to each character's Name in place, so the shared database objects change
     /// and a second call would append it again. The suffixed name is then used to find prefabs.

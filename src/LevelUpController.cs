@@ -6,6 +6,11 @@ public class LevelUpController : Singleton<LevelUpController>
 {
     public List<LevelUp> levelUpsList;
 
+    void Start()
+    {
+        StartCoroutine(Server.Instance.GetAllLevelUps(levelUps => levelUpsList = levelUps));
+    }
+
     public int GetNextLevelUpExpByLevel(int level)
     {
         foreach (LevelUp levelUp in levelUpsList)

@@ -17,6 +17,11 @@ public class PlayerBulletsController : Singleton<PlayerBulletsController>
     public List<PlayerBulletObject> availableBullets;
     public List<int> availableBulletIDs;
 
+    void Start()
+    {
+        StartCoroutine(Server.Instance.GetAllPlayerBullets(BuildBulletList));
+    }
+
     /// <summary>
     /// Wraps each database bullet in a runtime object and appends to playerBullets, so calling
     /// twice duplicates entries. Bullets whose ID is in availableBulletIDs also go into

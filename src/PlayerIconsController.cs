@@ -11,6 +11,11 @@ public class PlayerIconsController : Singleton<PlayerIconsController>
 
     public List<PlayerIconObject> playerIcons;
 
+    void Start()
+    {
+        StartCoroutine(Server.Instance.GetAllPlayerIcons(BuildIconList));
+    }
+
     /// <summary>
     /// Appends on every call, so repeated builds duplicate icons. The selected sprite is never set
     /// here.

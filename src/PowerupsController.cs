@@ -7,6 +7,11 @@ public class PowerupsController : Singleton<PowerupsController>
     public List<GameObject> powerupPrefabs;
     public List<PowerupObject> powerupObjects;
 
+    void Start()
+    {
+        StartCoroutine(Server.Instance.GetAllPowerups(SetupPowerups));
+    }
+
     public void SetupPowerups(List<Powerup> dbPowerups)
     {
 
