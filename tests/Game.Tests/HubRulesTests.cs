@@ -133,8 +133,8 @@ public class HubRulesTests : GameTest
     static FindMeButton Leaderboards()
     {
         PlayerIconsController icons = Make<PlayerIconsController>();
-        (icons.iconSprite, icons.playerIcons) = (new List<Sprite> { new Sprite { name = "DefaultIcon" } }, new List<PlayerIconObject>());
-        icons.BuildIconList(Ask<List<PlayerIcon>>(r => Server.Instance.GetAllPlayerIcons(r)));
+        icons.iconSprite.Add(new Sprite { name = "DefaultIcon" });
+        Assert.True(PlayerLoop.RunUntil(() => icons.playerIcons.Count > 0, 5));
         GameObject entry = Prefab("LeaderboardEntry", p =>
         {
             LeaderboardEntry e = p.AddComponent<LeaderboardEntry>();
@@ -189,13 +189,12 @@ public class HubRulesTests : GameTest
         Assert.Equal(myRank > 2, content.anchoredPosition.y != 0);
     }
 
-    // The powerups catalogue as the hub loads it into PowerupsController, and the run's powerup spawner.
+    // The hub's PowerupsController, loading the powerups catalogue at its Start, and the run's powerup spawner.
     static MultipleObjectPooler Catalogue()
     {
         PowerupsController controller = Make<PowerupsController>();
         controller.powerupPrefabs = new[] { "Shield", "Magnet", "Dash", "Boost" }.Select(n => Prefab(n + "Powerup", p => { })).ToList();
-        controller.powerupObjects = new List<PowerupObject>();
-        controller.SetupPowerups(Ask<List<Powerup>>(r => Server.Instance.GetAllPowerups(r)));
+        Assert.True(PlayerLoop.RunUntil(() => controller.powerupObjects.Count == 4, 5));
         return Make<MultipleObjectPooler>("Powerup_Spawner");
     }
 
@@ -205,7 +204,6 @@ public class HubRulesTests : GameTest
         PowerupSlotsController slots = Make<PowerupSlotsController>("Slots", parent);
         EquippedSlots equipped = slots.equippedController = Make<EquippedSlots>("Equipped", slots.transform);
         NotEquippedSlots free = slots.notEquippedController = Make<NotEquippedSlots>("Free", slots.transform);
-        (equipped.equippedSlots, free.notEquippedSlots, slots.powerupObjects) = (new List<EquippedSlot>(), new List<NotEquippedSlot>(), new List<GameObject>());
         GameObject effect = Prefab("ClickEffect", p => { });
         for (int i = 1; i <= 4; i++)
         {
