@@ -9,5 +9,29 @@ namespace MoreMountains.InfiniteRunnerEngine
     {
         public bool hasShield;
         public int shieldUses;
+
+        // Obstacles are the Enemy-tagged enemies and the enemies' shots.
+        protected virtual void OnTriggerEnter2D(Collider2D other)
+        {
+            if (other.tag != "Enemy" && other.GetComponent<EnemyProjectileController>() == null)
+            {
+                return;
+            }
+            if (!hasShield)
+            {
+                LevelManager.Instance.KillCharacter(this);
+                return;
+            }
+            shieldUses--;
+            if (shieldUses > 0)
+            {
+                GetComponent<BubbleController>().HitBubbleSound();
+            }
+            else
+            {
+                GetComponent<BubbleController>().PopBubble();
+                hasShield = false;
+            }
+        }
     }
 }
