@@ -53,7 +53,6 @@ public class PowerupPurchasePopupController : MonoBehaviour
         Dictionary<string, object> body = new Dictionary<string, object>();
         body["playerID"] = PlayerInformation.Instance.player.PlayerID;
         body["id"] = powerupID;
-        body["player"] = PlayerInformation.Instance.player;
         // Disabled until the server replies, so repeated taps cannot send several upgrade
         // requests.
         okayButton.interactable = false;

@@ -66,7 +66,6 @@ namespace MoreMountains.InfiniteRunnerEngine
             Dictionary<string, object> settingsObject = new Dictionary<string, object>();
             settingsObject.Add("playerID", player.PlayerID);
             settingsObject.Add("playerSettings", settings);
-            settingsObject.Add("player", player);
 
 
             StartCoroutine(Singleton<Server>.Instance.UpdateSettings(settingsObject, (returnPlayer) =>
