@@ -52,6 +52,7 @@ public class PowerupPurchasePopupController : MonoBehaviour
     public void UpgradePowerup(int powerupID) {
         Dictionary<string, object> body = new Dictionary<string, object>();
         body["playerID"] = PlayerInformation.Instance.player.PlayerID;
+        body["player"] = PlayerInformation.Instance.player;
         body["id"] = powerupID;
         // Disabled until the server replies, so repeated taps cannot send several upgrade
         // requests.

@@ -137,6 +137,7 @@ public class ReviveScreenController : MonoBehaviour
         {
             var dict = new Dictionary<string, object>();
             dict["playerID"] = PlayerInformation.Instance.player.PlayerID;
+            dict["player"] = PlayerInformation.Instance.player;
             dict["gearsCost"] = GearsCost;
 
             StartCoroutine(Server.Instance.BuyRevive(dict, (playerGears) => 

@@ -349,12 +349,12 @@ public class Server : Singleton<Server>
 		if (post.responseCode == 400 || post.responseCode == 500)
 		{
 			ErrorPopupController.Instance.SpawnErrorPopup(post.downloadHandler.text);
-			LogError(new Player { PlayerID = (int)dict["playerID"] }, "GameEnd", post.error);
+			LogError(JsonConvert.DeserializeObject<Player>(JsonConvert.SerializeObject(dict["player"])), "GameEnd", post.error);
 		}
 		else if (post.isNetworkError)
 		{
 			ErrorPopupController.Instance.SpawnErrorPopup("Trouble connecting...");
-			LogError(new Player { PlayerID = (int)dict["playerID"] }, "GameEnd", post.error);
+			LogError(JsonConvert.DeserializeObject<Player>(JsonConvert.SerializeObject(dict["player"])), "GameEnd", post.error);
 		}
 		else
 		{
@@ -378,12 +378,12 @@ public class Server : Singleton<Server>
 		if (post.responseCode == 400 || post.responseCode == 500)
 		{
 			ErrorPopupController.Instance.SpawnErrorPopup(post.downloadHandler.text);
-			LogError(new Player { PlayerID = (int)dict["PlayerID"] }, "Purchase", post.error);
+			LogError(JsonConvert.DeserializeObject<Player>(JsonConvert.SerializeObject(dict["player"])), "Purchase", post.error);
 		}
 		else if (post.isNetworkError)
 		{
 			ErrorPopupController.Instance.SpawnErrorPopup("Trouble connecting...");
-			LogError(new Player { PlayerID = (int)dict["PlayerID"] }, "Purchase", post.error);
+			LogError(JsonConvert.DeserializeObject<Player>(JsonConvert.SerializeObject(dict["player"])), "Purchase", post.error);
 		}
 		else
 		{
@@ -511,12 +511,12 @@ public class Server : Singleton<Server>
 		if (post.responseCode == 400 || post.responseCode == 500)
 		{
 			ErrorPopupController.Instance.SpawnErrorPopup(post.downloadHandler.text);
-			LogError(new Player { PlayerID = (int)dict["playerID"] }, "UpdateSettings", post.error);
+			LogError(JsonConvert.DeserializeObject<Player>(JsonConvert.SerializeObject(dict["player"])), "UpdateSettings", post.error);
 		}
 		else if (post.isNetworkError)
 		{
 			ErrorPopupController.Instance.SpawnErrorPopup("Trouble connecting...");
-			LogError(new Player { PlayerID = (int)dict["playerID"] }, "UpdateSettings", post.error);
+			LogError(JsonConvert.DeserializeObject<Player>(JsonConvert.SerializeObject(dict["player"])), "UpdateSettings", post.error);
 		}
 		else
 		{
@@ -561,12 +561,12 @@ public class Server : Singleton<Server>
 		if (post.responseCode == 400 || post.responseCode == 500)
 		{
 			ErrorPopupController.Instance.SpawnErrorPopup(post.downloadHandler.text);
-			LogError(new Player { PlayerID = (int)dict["playerID"] }, "BuyRevive", post.error);
+			LogError(JsonConvert.DeserializeObject<Player>(JsonConvert.SerializeObject(dict["player"])), "BuyRevive", post.error);
 		}
 		else if (post.isNetworkError)
 		{
 			ErrorPopupController.Instance.SpawnErrorPopup("Trouble connecting...");
-			LogError(new Player { PlayerID = (int)dict["playerID"] }, "BuyRevive", post.error);
+			LogError(JsonConvert.DeserializeObject<Player>(JsonConvert.SerializeObject(dict["player"])), "BuyRevive", post.error);
 		}
 		else
 		{
@@ -765,12 +765,12 @@ public class Server : Singleton<Server>
 		if (post.responseCode == 400 || post.responseCode == 500)
 		{
 			ErrorPopupController.Instance.SpawnErrorPopup(post.downloadHandler.text);
-			LogError(new Player { PlayerID = (int)dict["playerID"] }, "UpgradePowerups", post.error);
+			LogError(JsonConvert.DeserializeObject<Player>(JsonConvert.SerializeObject(dict["player"])), "UpgradePowerups", post.error);
 		}
 		else if (post.isNetworkError || post.isHttpError)
 		{
 			ErrorPopupController.Instance.SpawnErrorPopup("Trouble connecting...");
-			LogError(new Player { PlayerID = (int)dict["playerID"] }, "UpgradePowerups", post.error);
+			LogError(JsonConvert.DeserializeObject<Player>(JsonConvert.SerializeObject(dict["player"])), "UpgradePowerups", post.error);
 		}
 		else
 		{

@@ -35,6 +35,7 @@ public class TheEndController : MonoBehaviour {
 
         Dictionary<string, object> dict = new Dictionary<string, object>();
         dict["playerID"] = Singleton<PlayerInformation>.Instance.player.PlayerID;
+        dict["player"] = Singleton<PlayerInformation>.Instance.player;
         dict["gears"] = gears;
         dict["score"] = points;
         dict["enemiesKilled"] = enemiesKilled;
