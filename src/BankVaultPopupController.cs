@@ -56,7 +56,7 @@ public class BankVaultPopupController : MonoBehaviour
     /// </summary>
     public static CultureInfo GetCultureInfoFromISOCurrencyCode(string code) {
         foreach (CultureInfo ci in CultureInfo.GetCultures(CultureTypes.SpecificCultures)) {
-            RegionInfo ri = new RegionInfo(ci.LCID);
+            RegionInfo ri = new RegionInfo(ci.Name);
             if (ri.ISOCurrencySymbol == code) {
                 return ci;
             }
