@@ -17,12 +17,6 @@ using Xunit;
 
 public class PlatformTests : GameTest
 {
-    public PlatformTests()
-    {
-        Advertisement.Reset();
-        FB.Reset();
-    }
-
     // The hub with a signed-in player, its GameUI, the gears vault's store and popups as their prefabs wire them.
     static GameObject OpenShop()
     {
@@ -196,12 +190,10 @@ public class PlatformTests : GameTest
         Assert.Equal(1f, Time.timeScale);
     }
 
-    static MenuBase Menu(string name) => (MenuBase)Make(name).AddComponent(typeof(FacebookAwake).Assembly.GetType("Facebook.Unity.Example." + name));
-
     [Fact]
     public void D1_sdk_example_menus_show_their_results()
     {
-        MenuBase token = Menu("AccessTokenMenu");
+        MenuBase token = Make<AccessTokenMenu>();
         token.Click("Refresh Access Token");
         Assert.Equal("Error - Check log for details", token.Status);
         FB.LogInForTest("token1");
@@ -209,14 +201,14 @@ public class PlatformTests : GameTest
         Assert.Equal("Success - Check log for details", token.Status);
 
         FB.AppId = "1234";
-        MenuBase events = Menu("AppEvents");
+        MenuBase events = Make<AppEvents>();
         events.Click("Log FB App Event");
         Assert.Equal("Logged FB.AppEvent", events.Status);
         Assert.Equal("You may see results showing up at https://www.facebook.com/analytics/1234", events.LogView.lines.Last());
         var logged = FB.LoggedEvents.Last();
         Assert.Equal((AppEventName.AchievementUnlocked, (object)"Clicked 'Log AppEvent' button"), (logged.name, logged.parameters[AppEventParameterName.Description]));
 
-        MenuBase links = Menu("AppLinks");
+        MenuBase links = Make<AppLinks>();
         links.Click("Fetch Deferred App Link");
         Assert.Equal("Ready", links.Status);
         links.Click("Get App Link");
