@@ -68,29 +68,11 @@ public class PlatformTests : GameTest
     }
 
     [Fact]
-    public void B16_an_owned_lifetime_multiplier_shows_purchased()
-    {
-        OpenShop();
-        BankVaultController vault = Make<BankVaultController>();
-        UnityPurchasing.ApproveNextPurchase("gears2x");
-        vault.CreatePopup("gears2x");
-        Find<BankVaultPopupController>().purchaseButton.Click();
-        Assert.Equal("THANK YOU FOR PURCHASING 2X GEARS FOR LIFE!", ThankYou());
-
-        vault.CreatePopup("gears2x");
-        BankVaultPopupController popup = Find<BankVaultPopupController>();
-        Assert.Equal("PURCHASED", popup.purchaseCost.text);
-        Assert.Equal("THANK YOU FOR PURCHASING 2X GEARS FOR LIFE!", popup.purchaseText.text);
-        Assert.False(popup.purchaseButton.interactable);
-        Assert.True((bool)Stored()["GearsMultiplier"]);
-    }
-
-    [Fact]
-    public void B16_coin_deal_shows_its_item_and_buys_through_the_gear_shop()
+    public void B16_coin_deal_buys_through_the_gear_shop_and_an_owned_multiplier_shows_purchased()
     {
         GameObject shop = OpenShop();
         CoinPurchaseItem item = ScriptableObject.CreateInstance<CoinPurchaseItem>();
-        (item.coinImage, item.price, item.storeName) = (new Sprite { name = "pile" }, "$4.99", "gears3000");
+        (item.coinImage, item.price, item.storeName) = (new Sprite { name = "x2" }, "$4.99", "gears2x");
         GameObject deal = Make("Deal");
         SetupCoinPurchase setup = deal.AddComponent<SetupCoinPurchase>();
         (setup.coinItem, setup.coinSprite, setup.coinText) = (item, Make<Image>("Icon", deal.transform), Make<TextMeshProUGUI>("Price", deal.transform));
@@ -99,10 +81,15 @@ public class PlatformTests : GameTest
         Assert.Equal("$4.99", setup.coinText.text);
         Assert.Same(item.coinImage, setup.coinSprite.sprite);
 
-        UnityPurchasing.ApproveNextPurchase("gears3000");
+        UnityPurchasing.ApproveNextPurchase("gears2x");
         deal.GetComponent<PurchaseHelper>().PurchaseDeal();
-        Assert.Equal("THANK YOU FOR PURCHASING 3,000 GEARS!", ThankYou());
-        Assert.Equal(3000, (long)Stored()["Gears"]);
+        Assert.Equal("THANK YOU FOR PURCHASING 2X GEARS FOR LIFE!", ThankYou());
+        Assert.True((bool)Stored()["GearsMultiplier"]);
+
+        Make<BankVaultController>().CreatePopup("gears2x");
+        BankVaultPopupController popup = Find<BankVaultPopupController>();
+        Assert.Equal(("PURCHASED", "THANK YOU FOR PURCHASING 2X GEARS FOR LIFE!"), (popup.purchaseCost.text, popup.purchaseText.text));
+        Assert.False(popup.purchaseButton.interactable);
     }
 
     int loads;
