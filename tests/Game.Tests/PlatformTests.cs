@@ -90,6 +90,12 @@ public class PlatformTests : GameTest
         BankVaultPopupController popup = Find<BankVaultPopupController>();
         Assert.Equal(("PURCHASED", "THANK YOU FOR PURCHASING 2X GEARS FOR LIFE!"), (popup.purchaseCost.text, popup.purchaseText.text));
         Assert.False(popup.purchaseButton.interactable);
+
+        UnityPurchasing.ApproveNextPurchase("gears2x");
+        deal.GetComponent<PurchaseHelper>().PurchaseDeal();
+        PlayerLoop.RunUntil(() => Backend.GetErrorLog().Contains("\"Purchase\""), 5f);
+        Assert.Equal(new[] { "You already own this upgrade." }, Errors());
+        Assert.Contains("id: " + PlayerInformation.Instance.player.PlayerID, Backend.GetErrorLog());
     }
 
     int loads;
