@@ -93,9 +93,9 @@ public class PlatformTests : GameTest
 
         UnityPurchasing.ApproveNextPurchase("gears2x");
         deal.GetComponent<PurchaseHelper>().PurchaseDeal();
-        PlayerLoop.RunUntil(() => Backend.GetErrorLog().Contains("\"Purchase\""), 5f);
+        string logged = "id: " + PlayerInformation.Instance.player.PlayerID + "\"";
+        Assert.True(PlayerLoop.RunUntil(() => Backend.GetErrorLog().Contains(logged), 5f));
         Assert.Equal(new[] { "You already own this upgrade." }, Errors());
-        Assert.Contains("id: " + PlayerInformation.Instance.player.PlayerID, Backend.GetErrorLog());
     }
 
     int loads;
@@ -113,8 +113,7 @@ public class PlatformTests : GameTest
         PlayerInformation.Instance.characters = new PlayersCharacters { CurrentCharacterID = 1 };
         CharacterObject buddy = ScriptableObject.CreateInstance<CharacterObject>();
         (buddy.character, buddy.charPrefab) = (new Character { CharacterID = 1 }, Prefab("Buddy", p => p.AddComponent<PlayableCharacter>()));
-        CharactersController characters = Make<CharactersController>();
-        (characters.characters, characters.characterSkins) = (new List<CharacterObject> { buddy }, new List<CharacterSkinObject>());
+        Make<CharactersController>().characters.Add(buddy);
         Make<LevelManager>().StartingPosition = Make("Start").transform;
         GameObject over = Make("GameOver");
         Make<GUIManager>().GameOverScreen = over;

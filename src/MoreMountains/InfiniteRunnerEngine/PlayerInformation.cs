@@ -39,7 +39,6 @@ namespace MoreMountains.InfiniteRunnerEngine
         {
             Dictionary<string, object> purchaseObject = new Dictionary<string, object>();
             purchaseObject.Add("PlayerID", player.PlayerID);
-            purchaseObject.Add("player", player);
             purchaseObject.Add("TransactionID", transactionid);
             purchaseObject.Add("Receipt", receipt);
             purchaseObject.Add("ProductID", productid);
