@@ -24,7 +24,6 @@ namespace UnityEngine.Events
 
         protected IEnumerable<Delegate> Listeners() => persistent.Concat(runtime).ToList();
         public void RemoveAllListeners() => runtime.Clear();
-        public int GetPersistentEventCount() => persistent.Count;
     }
 
     public class UnityEvent : UnityEventBase

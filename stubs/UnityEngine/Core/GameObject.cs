@@ -54,8 +54,8 @@ namespace UnityEngine
             var c = (Component)Activator.CreateInstance(type);
             c.gameObject = this;
             // Unity's serializer gives a script's serialized lists an empty list, as the inspector shows them.
-            foreach (FieldInfo f in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
-                if ((f.IsPublic || f.IsDefined(typeof(SerializeField))) && f.FieldType.IsGenericType && f.FieldType.GetGenericTypeDefinition() == typeof(List<>) && f.GetValue(c) == null)
+            foreach (FieldInfo f in type.GetFields(BindingFlags.Instance | BindingFlags.Public))
+                if (f.FieldType.IsGenericType && f.FieldType.GetGenericTypeDefinition() == typeof(List<>) && f.GetValue(c) == null)
                     f.SetValue(c, Activator.CreateInstance(f.FieldType));
             components.Add(c);
             PlayerLoop.ComponentAdded(c);
@@ -72,7 +72,6 @@ namespace UnityEngine
 
         public static GameObject Find(string name) => PlayerLoop.LiveObjects().FirstOrDefault(g => g.name == name && g.activeInHierarchy);
         public static GameObject FindGameObjectWithTag(string tag) => PlayerLoop.LiveObjects().FirstOrDefault(g => g.tag == tag && g.activeInHierarchy);
-        public static GameObject[] FindGameObjectsWithTag(string tag) => PlayerLoop.LiveObjects().Where(g => g.tag == tag && g.activeInHierarchy).ToArray();
     }
 
     public class Component : Object
@@ -115,8 +114,6 @@ namespace UnityEngine
             }
             return default;
         }
-
-        public void SendMessage(string methodName) => PlayerLoop.Send(gameObject, methodName, null);
     }
 
     public class Behaviour : Component
@@ -166,8 +163,6 @@ namespace UnityEngine
             parent.children.Insert(Math.Min(Math.Max(index, 0), parent.children.Count), this);
         }
 
-        public void SetAsFirstSibling() => SetSiblingIndex(0);
-        public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
 
         public Vector3 lossyScale => parent == null ? localScale : Vector3.Scale(parent.lossyScale, localScale);
 
@@ -184,13 +179,11 @@ namespace UnityEngine
         }
 
         public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
-        public Vector3 localEulerAngles { get => localRotation.eulerAngles; set => localRotation = Quaternion.Euler(value); }
         public Vector3 right
         {
             get => rotation * Vector3.right;
             set => rotation = Quaternion.Euler(0, 0, (float)(Math.Atan2(value.y, value.x) * 180.0 / Math.PI));
         }
-        public Vector3 up => rotation * Vector3.up;
 
         public Vector3 TransformPoint(Vector3 point) => position + rotation * Vector3.Scale(lossyScale, point);
 
@@ -211,7 +204,6 @@ namespace UnityEngine
     public class RectTransform : Transform
     {
         public enum Edge { Left, Right, Top, Bottom }
-        public enum Axis { Horizontal, Vertical }
 
         public Vector2 anchoredPosition { get => localPosition; set => localPosition = new Vector3(value.x, value.y, localPosition.z); }
         public Vector2 sizeDelta = new Vector2(100, 100);
@@ -228,11 +220,6 @@ namespace UnityEngine
             bool end = edge == Edge.Right || edge == Edge.Top;
             if (edge == Edge.Left || edge == Edge.Right) { sizeDelta.x = size; anchorMin.x = anchorMax.x = end ? 1 : 0; anchoredPosition = new Vector2(end ? -inset - size * (1 - pivot.x) : inset + size * pivot.x, anchoredPosition.y); }
             else { sizeDelta.y = size; anchorMin.y = anchorMax.y = end ? 1 : 0; anchoredPosition = new Vector2(anchoredPosition.x, end ? -inset - size * (1 - pivot.y) : inset + size * pivot.y); }
-        }
-
-        public void SetSizeWithCurrentAnchors(Axis axis, float size)
-        {
-            if (axis == Axis.Horizontal) sizeDelta.x = size; else sizeDelta.y = size;
         }
     }
 }

@@ -18,7 +18,7 @@ namespace UnityEngine
 
     public class BoxCollider2D : Collider2D
     {
-        public Vector2 size = Vector2.one;
+        public Vector2 size = new Vector2(1, 1);
         internal override Vector2 HalfSize => Vector2.Scale(size, transform.lossyScale) / 2f;
     }
 

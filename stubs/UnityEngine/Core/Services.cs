@@ -13,17 +13,14 @@ namespace UnityEngine
         public static float frameLength = 1f / 60f;
         public static float timeScale = 1f;
         public static float deltaTime { get; private set; }
-        public static float unscaledDeltaTime => frameLength;
         public static float time { get; private set; }
         public static float unscaledTime { get; private set; }
-        public static int frameCount { get; private set; }
 
         internal static void Advance()
         {
             deltaTime = frameLength * timeScale;
             time += deltaTime;
             unscaledTime += frameLength;
-            frameCount++;
         }
 
         internal static void Reset()
@@ -31,7 +28,6 @@ namespace UnityEngine
             timeScale = 1f;
             deltaTime = 0f;
             time = unscaledTime = 0f;
-            frameCount = 0;
         }
     }
 
@@ -40,7 +36,6 @@ namespace UnityEngine
 
     public struct Touch
     {
-        public int fingerId;
         public Vector2 position;
         public Vector2 deltaPosition;
         public TouchPhase phase;
@@ -89,7 +84,6 @@ namespace UnityEngine
     {
         public static readonly List<string> logs = new List<string>();
         public static void Log(object message) => logs.Add(Convert.ToString(message));
-        public static void LogWarning(object message) => logs.Add(Convert.ToString(message));
         public static void LogError(object message) { logs.Add(Convert.ToString(message)); Console.Error.WriteLine(message); }
         public static void LogException(Exception exception) => LogError(exception);
     }
@@ -129,12 +123,6 @@ namespace UnityEngine
         {
             if (Values().Remove(key)) File.WriteAllText(path, JsonSerializer.Serialize(values));
         }
-
-        public static void DeleteAll()
-        {
-            Values().Clear();
-            File.WriteAllText(path, "{}");
-        }
     }
 
     // Resources.Load returns what the host registered under that name, as Unity loads it from a Resources folder.
@@ -163,32 +151,12 @@ namespace UnityEngine
         public static T CreateInstance<T>() where T : ScriptableObject, new() => new T();
     }
 
-    public class Texture : Object
-    {
-        public int width, height;
-    }
-
-    public class Texture2D : Texture
-    {
-        public Texture2D(int width, int height) { this.width = width; this.height = height; }
-    }
-
     public class Sprite : Object
     {
-        public Texture2D texture;
         public Rect rect;
-
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => new Sprite { texture = texture, rect = rect };
     }
 
     [AttributeUsage(AttributeTargets.Field)] public class HideInInspector : Attribute { }
-    [AttributeUsage(AttributeTargets.Field)] public class SerializeField : Attribute { }
-    [AttributeUsage(AttributeTargets.Field)] public class HeaderAttribute : Attribute { public HeaderAttribute(string header) { } }
-    [AttributeUsage(AttributeTargets.Field)] public class TooltipAttribute : Attribute { public TooltipAttribute(string tooltip) { } }
-    [AttributeUsage(AttributeTargets.Field)] public class SpaceAttribute : Attribute { public SpaceAttribute(float height = 8) { } }
-    [AttributeUsage(AttributeTargets.Field)] public class RangeAttribute : Attribute { public RangeAttribute(float min, float max) { } }
-    [AttributeUsage(AttributeTargets.Field)] public class TextAreaAttribute : Attribute { }
-    [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)] public class RequireComponent : Attribute { public RequireComponent(Type type) { } }
 
     [AttributeUsage(AttributeTargets.Class)]
     public class CreateAssetMenuAttribute : Attribute
