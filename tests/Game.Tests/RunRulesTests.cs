@@ -297,7 +297,9 @@ public class RunRulesTests : GameTest
         CaveRacer racer = StartRun(1, Registered(0));
         Screens();
         Play();
-        level.KillCharacter(racer);
+        Enemy(0f, 1f);
+        PlayerLoop.Step();
+        Assert.True(racer == null);
         Assert.True(gui.GameOverScreen.activeSelf && revive.gameObject.activeSelf && ad.activeSelf);
         Assert.False(theEnd.gameObject.activeSelf || revive.reviveButton.interactable);
         Assert.Same(PlayerIconsController.Instance.playerIcons[0].playerIconSprite, revive.iconImage.sprite);
@@ -350,26 +352,21 @@ public class RunRulesTests : GameTest
         Assert.Equal((restart ? 1 : 0, !restart, false), (level.CurrentPlayableCharacters.Count, plane.newMap.activeSelf, PlayerInformation.Instance.restartNoMenu));
     }
 
+    // Gears truncated after the coin multiplier: RunTests C3.
     [Fact]
-    public void C10_points_and_truncated_gears_follow_multipliers_until_their_timed_reset()
+    public void C10_kill_points_count_times_the_multiplier_until_its_timer_that_a_new_one_restarts()
     {
         StartRun();
-        Make<PowerupPanelController>().powerupPrefab = Prefab("PowerupIcon", p => new[] { 0, 1, 2 }.ToList().ForEach(i => Img(p.transform)));
-        PlayerLoop.Step();
         GameManager game = GameManager.Instance;
         game.SetPointsMultiplier(2f, 3f);
-        game.SetCoinMultiplier(1.5f, 2f, null);
         Enemy(5f, 1f).TakeDamage(1f);
-        Trigger<Coin>().GearsToAdd = 3;
-        PlayerLoop.Run(2.1f);
+        PlayerLoop.Run(2f);
         game.SetPointsMultiplier(3f, 3f);
-        Trigger<Coin>().GearsToAdd = 3;
         PlayerLoop.Run(2f);
         Enemy(5f, 1f).TakeDamage(1f);
         PlayerLoop.Run(1.1f);
         Enemy(5f, 1f).TakeDamage(1f);
-        Assert.Equal((600f, 3, 7L), (game.Points, game.KilledEnemies, game.Gears));
-        Assert.Equal((600.ToString("N0"), "7"), (gui.PointsText.text, gui.CoinsText.text));
+        Assert.Equal((600f, 3, 600.ToString("N0")), (game.Points, game.KilledEnemies, gui.PointsText.text));
     }
 
     [Fact]
