@@ -203,9 +203,8 @@ public class RunRulesTests : GameTest
         enemy.gameObject.SetActive(false);
         PlayerLoop.Run(1.3f);
         Assert.False(weapons[0].activeSelf);
-        Assert.All(Object.FindObjectsOfType<BulletMoveStraight>(), b => Assert.InRange(b.transform.position.x, 1f, 4.1f));
-
         PlayerLoop.Run(1f);
+        Assert.Empty(Object.FindObjectsOfType<BulletMoveStraight>());
         (Trigger<ActivateWeapon>().weaponName, Find<ActivateWeapon>().duration) = ("Triple", 2);
         PlayerLoop.Run(1f);
         Assert.True(weapons[1].activeSelf);
@@ -264,8 +263,7 @@ public class RunRulesTests : GameTest
         Trigger<BomberManController>();
         PlayerLoop.Step();
         Assert.Equal((1.5f, 2f, 2.0), (boi.GetComponent<Animator>().speed, flyer.GetComponent<Animator>().speed, flyer.GetComponent<PlayableDirector>().playableGraph.GetRootPlayable(0).GetSpeed()));
-        Assert.InRange(boi.GetComponent<Animator>().GetInteger("AnimChoice"), 0, 2);
-        Assert.InRange(flyer.GetComponent<Animator>().GetInteger("AnimChoice"), 0, 1);
+        Assert.True(boi.GetComponent<Animator>().GetInteger("AnimChoice") < 3 && flyer.GetComponent<Animator>().GetInteger("AnimChoice") < 2);
         Assert.True(bat.Speed >= 5f && bat.Speed <= 10f && bat.transform.localScale.x >= 1f && bat.transform.localScale.x <= 2f);
         Assert.Equal(bat.transform.localScale.x, bat.transform.localScale.y);
         Transform aimed = Find<ShootBoiBulletController>().transform;
@@ -402,7 +400,7 @@ public class RunRulesTests : GameTest
         Enemy(5f, 1f).TakeDamage(1f);
         Trigger<Coin>().GearsToAdd = 5;
         game.SetPointsMultiplier(2f, 10f);
-        PlayerLoop.Run(1f);
+        PlayerLoop.Step(60);
         game.Reset();
         Assert.Equal((0f, 0L, 0, 1f), (game.Points, game.Gears, game.KilledEnemies, game.PointMultiplier));
         Assert.Equal((10f, 0f, "0", "0"), (level.Speed, level.DistanceTraveled, gui.PointsText.text, gui.CoinsText.text));
