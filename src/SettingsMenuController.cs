@@ -47,7 +47,6 @@ public class SettingsMenuController : MonoBehaviour {
         {
             Singleton<PlayerInformation>.Instance.settings.SFXLevel = value;
             Singleton<SoundsController>.Instance.audioPlayer.volume = value;
-            PlayerPrefs.SetFloat("Volume", value);
         }
     }
 

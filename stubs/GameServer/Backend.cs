@@ -146,7 +146,7 @@ namespace GameServer
             });
         }
 
-        // A new player owns the chosen character with its base skin, the first icon and bullet, and every powerup at level 1.
+        // A new player owns the chosen character with its base skin, every icon (the first one current), the first bullet, and every powerup at level 1.
         object Register(JsonObject b)
         {
             CheckVersion(b);
@@ -160,7 +160,8 @@ namespace GameServer
             account.Player = new PlayerRecord { PlayerID = ++data.LastPlayerID, UserName = name, Email = email, FBID = fbid, Level = 1 };
             account.Characters.Add(account.CurrentCharacterID = characterId);
             account.Skins.Add(account.CurrentCharacterSkinID = (int)skin["CharacterSkinID"]);
-            account.Icons.Add(account.CurrentIconID = (int)catalogue["Icons"][0]["PlayerIconID"]);
+            account.Icons.AddRange(catalogue["Icons"].AsArray().Select(i => (int)i["PlayerIconID"]));
+            account.CurrentIconID = account.Icons[0];
             account.Bullets.Add(account.CurrentBulletID = (int)catalogue["Bullets"][0]["PlayerBulletID"]);
             foreach (JsonNode powerup in catalogue["Powerups"].AsArray())
             {

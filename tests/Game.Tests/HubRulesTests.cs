@@ -98,7 +98,7 @@ public class HubRulesTests : GameTest
         menu.soundsSlider.value = 0.5f;
         menu.filtersButton.Click();
         menu.bwButton.Click();
-        Assert.Equal(new[] { 0.25f, 0.5f }, new[] { MusicController.Instance.audioPlayer.volume, SoundsController.Instance.audioPlayer.volume });
+        Assert.Equal(new[] { 0.25f, 0.5f, 0.25f }, new[] { MusicController.Instance.audioPlayer.volume, SoundsController.Instance.audioPlayer.volume, PlayerPrefs.GetFloat("Volume") });
         Assert.Same(menu.toggleClick, SoundsController.Instance.audioPlayer.lastOneShot);
         Assert.Equal(new[] { "off", "on" }, new[] { menu.filtersButton.image.sprite.name, menu.bwButton.image.sprite.name });
         Assert.Equal(new[] { false, false, true }, Filters(GameObject.Find("UICamera")));

@@ -141,9 +141,6 @@ public class ShopTests : GameTest
     public void B8_icon_list_leads_with_the_current_icon_and_a_click_sets_it_on_the_server()
     {
         int id = Hub(0);
-        PlayersIcons icons = PlayerInformation.Instance.icons;
-        icons.PIcons.Add(new PlayersIcon { Icon = new PlayerIcon { PlayerIconID = 2 } });
-        icons.CurrentIconID = 2;
         var list = Make<PlayerIconsListController>("Icons");
         (list.notSelectedBorder, list.selectedBorder) = (new Sprite { name = "plain" }, new Sprite { name = "chosen" });
         list.playerIconPrefab = Prefab("IconTile", p => Wired<PlayerIconButtonController>(p));
@@ -152,20 +149,26 @@ public class ShopTests : GameTest
         list.profileController.iconImage = Make<Image>("ProfileIcon");
         PlayerLoop.Step();
         PlayerIconButtonController[] buttons = list.GetComponentsInChildren<PlayerIconButtonController>();
-        Assert.Equal(new[] { "Icon BuddyBoyIcon", "Icon DefaultIcon" }, buttons.Select(b => b.iconImage.sprite.name));
-        Assert.Equal(new[] { "chosen", "plain" }, buttons.Select(b => b.borderImage.sprite.name));
+        Assert.Equal(new[] { "Icon DefaultIcon", "Icon BuddyBoyIcon", "Icon BonnieBooIcon" }, buttons.Select(b => b.iconImage.sprite.name));
+        Assert.Equal(new[] { "chosen", "plain", "plain" }, buttons.Select(b => b.borderImage.sprite.name));
 
-        buttons[1].iconButton.Click();
-        Assert.Equal("Icon DefaultIcon", list.profileController.iconImage.sprite.name);
-        Assert.Equal(new[] { "plain", "chosen" }, buttons.Select(b => b.borderImage.sprite.name));
+        buttons[2].iconButton.Click();
+        Assert.Equal("Icon BonnieBooIcon", list.profileController.iconImage.sprite.name);
+        Assert.Equal(new[] { "plain", "plain", "chosen" }, buttons.Select(b => b.borderImage.sprite.name));
         PlayerLoop.Step();
-        Assert.Equal(new[] { 1 }, Stored(id, "icons.CurrentIconID"));
+        Assert.Equal(new[] { 3 }, Stored(id, "icons.CurrentIconID"));
+        list.gameObject.SetActive(false);
+        list.gameObject.SetActive(true);
+        PlayerLoop.Step();
+        buttons = list.GetComponentsInChildren<PlayerIconButtonController>();
+        Assert.Equal(new[] { "Icon BonnieBooIcon", "Icon DefaultIcon", "Icon BuddyBoyIcon" }, buttons.Select(b => b.iconImage.sprite.name));
 
         // An icon the server does not know the player owns is refused.
-        buttons[0].iconButton.Click();
+        buttons[1].icon = new PlayerIcon { PlayerIconID = 99 };
+        buttons[1].iconButton.Click();
         PlayerLoop.Step();
         Assert.Equal(new[] { "You don't own this item." }, Errors());
-        Assert.Equal(new[] { 1 }, Stored(id, "icons.CurrentIconID"));
+        Assert.Equal(new[] { 3 }, Stored(id, "icons.CurrentIconID"));
     }
 
     [Fact]
