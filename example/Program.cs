@@ -66,6 +66,7 @@ public static class Program
         transition.AddComponent<TransitionController>();
         transition.AddComponent<LevelSelector>();
         ui.AddComponent<LoginABController>().transition = transition;
+        ui.AddComponent<LoginController>();
     }
 
     // The prefabs, wired as their inspectors wire them.
@@ -93,7 +94,18 @@ public static class Program
         name.OkButton.onClick.AddPersistentListener(name.RegisterDisplayName);
         name.tickValid = new Sprite { name = "valid" };
         name.tickInvalid = new Sprite { name = "invalid" };
+        Make<Button>("GoToLogin", choose.transform).onClick.AddPersistentListener(name.GoToLogin);
         Resources.Register("ChooseUsername", choose);
+
+        GameObject loginMenu = Make("LoginMenu");
+        LoginMenuControllerAB login = loginMenu.AddComponent<LoginMenuControllerAB>();
+        login.emailInput = Make<TMP_InputField>("Email", loginMenu.transform);
+        login.emailInput.onValueChanged.AddPersistentListener(login.CheckEmailInput);
+        login.passwordInput = Make<TMP_InputField>("Password", loginMenu.transform);
+        login.loginButton = Make<Button>("Login", loginMenu.transform);
+        login.loginButton.interactable = false;
+        login.loginButton.onClick.AddPersistentListener(login.Login);
+        Resources.Register("LoginMenu", loginMenu);
 
         GameObject select = Make("CharacterSelect");
         CharacterRegisterSelectControllerAB chars = select.AddComponent<CharacterRegisterSelectControllerAB>();
@@ -151,8 +163,21 @@ public static class Program
             CharacterRegisterSelectControllerAB chars = UnityEngine.Object.FindObjectOfType<CharacterRegisterSelectControllerAB>();
             ChooseNameControllerAB name = UnityEngine.Object.FindObjectOfType<ChooseNameControllerAB>();
             TapToStartAB landing = UnityEngine.Object.FindObjectOfType<TapToStartAB>();
+            LoginMenuControllerAB login = UnityEngine.Object.FindObjectOfType<LoginMenuControllerAB>();
             string line;
-            if (chars != null)
+            if (login != null)
+            {
+                string email = Ask("[LoginMenu] Login " + (login.loginButton.interactable ? "on" : "off") + "; type the email");
+                string password = email == null ? null : Ask("[LoginMenu] type the password, Enter presses Login");
+                if (password == null)
+                {
+                    return;
+                }
+                login.emailInput.text = email.Trim();
+                login.passwordInput.text = password;
+                login.loginButton.Click();
+            }
+            else if (chars != null)
             {
                 line = Ask("[CharacterSelect] " + chars.buddyBoyButtonImage.sprite.name + " | " + chars.bonnieBooButtonImage.sprite.name + ": choose 1 or 2");
                 if (line == null)
@@ -165,10 +190,15 @@ public static class Program
             }
             else if (name != null)
             {
-                line = Ask("[ChooseUsername] " + NameCheck(name) + "; type a name, Enter presses OK");
+                line = Ask("[ChooseUsername] " + NameCheck(name) + "; type a name, Enter presses OK (or login to log in with an email)");
                 if (line == null)
                 {
                     return;
+                }
+                if (line.Trim() == "login")
+                {
+                    name.transform.Find("GoToLogin").GetComponent<Button>().Click();
+                    continue;
                 }
                 name.displayNameInput.text = line.Trim();
                 Console.WriteLine("  name check: " + NameCheck(name));

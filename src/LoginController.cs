@@ -75,6 +75,8 @@ public class LoginController : Singleton<LoginController>
             {
                 PlayerPrefs.SetString("fbID", player.FBID);
             }
+
+            SceneManager.LoadScene("_LEVEL");
         }));
     }
 }

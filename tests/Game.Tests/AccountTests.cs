@@ -57,6 +57,16 @@ public class AccountTests : GameTest
         Prefab("LandingScreen", p => p.AddComponent<TapToStartAB>());
         Prefab("LoadingScreen", p => { });
         Resources.Register("ChooseUsername", ChooseUsername().gameObject);
+        Make<LoginController>();
+        Prefab("LoginMenu", p =>
+        {
+            LoginMenuControllerAB menu = p.AddComponent<LoginMenuControllerAB>();
+            (menu.emailInput, menu.passwordInput) = (Make<TMP_InputField>("Email", p.transform), Make<TMP_InputField>("Password", p.transform));
+            menu.emailInput.onValueChanged.AddPersistentListener(menu.CheckEmailInput);
+            menu.loginButton = Make<Button>("Login", p.transform);
+            menu.loginButton.interactable = false;
+            menu.loginButton.onClick.AddPersistentListener(menu.Login);
+        });
         Prefab("CharacterSelect", p =>
         {
             CharacterRegisterSelectControllerAB select = p.AddComponent<CharacterRegisterSelectControllerAB>();
@@ -294,20 +304,48 @@ public class AccountTests : GameTest
     }
 
     [Theory]
-    [InlineData(false)]
-    [InlineData(true)]
-    public void A4_login_from_start_logs_in_and_saves_the_credentials(bool facebook)
+    [InlineData("pw")]
+    [InlineData("wrong")]
+    public void A4_login_menu_logs_in_a_player_of_the_older_flow_and_saves_the_credentials(string password)
+    {
+        string email = NewName() + "@mail.test";
+        Player player = NewPlayer(email);
+        LoginScene();
+        PlayerInformation info = Find<PlayerInformation>();
+        PlayerLoop.Step();
+        Find<TapToStartAB>().ClickToStart();
+        Find<ChooseNameControllerAB>().GoToLogin();
+        PlayerLoop.Step();
+        LoginMenuControllerAB menu = Find<LoginMenuControllerAB>();
+        menu.loginButton.Click();
+        Assert.Null(GameObject.Find("LoadingScreen(Clone)"));
+        menu.emailInput.text = email;
+        menu.passwordInput.text = password;
+        menu.loginButton.Click();
+        Assert.True(GameObject.Find("LoadingScreen(Clone)").activeSelf);
+        PlayerLoop.Step();
+        Assert.False(GameObject.Find("LoadingScreen(Clone)")?.activeSelf ?? false);
+        if (password == "pw")
+        {
+            Assert.Equal((player.PlayerID, email, "pw", "_LEVEL"), (info.player.PlayerID, PlayerPrefs.GetString("email"), PlayerPrefs.GetString("password"), Scene));
+        }
+        else
+        {
+            Assert.Equal(new[] { "Player not found. Check your login details." }, Errors());
+            Assert.True(Find<LoginMenuControllerAB>() != null && info.player == null && Scene == "" && !PlayerPrefs.HasKey("email"));
+        }
+    }
+
+    [Fact]
+    public void A4_login_from_start_with_a_facebook_id_logs_in_and_saves_it()
     {
         Services();
-        string email = NewName() + "@mail.test", fbID = "fb" + NewName();
-        Player player = NewPlayer(email, fbID);
-        GameObject loading = Make("Loading");
-        Make<LoginController>().LoginFromStart(facebook ? null : email, "pw", facebook ? fbID : null, loading);
+        string fbID = "fb" + NewName();
+        Player player = NewPlayer(NewName() + "@mail.test", fbID);
+        PlayerInformation info = Find<PlayerInformation>();
+        Make<LoginController>().LoginFromStart(null, "pw", fbID, Make("Loading"));
         PlayerLoop.Step();
-        Assert.Equal(player.PlayerID, Find<PlayerInformation>().player.PlayerID);
-        Assert.False(loading.activeSelf);
-        Assert.Equal(facebook ? "" : email, PlayerPrefs.GetString("email"));
-        Assert.Equal(facebook ? fbID : "", PlayerPrefs.GetString("fbID"));
+        Assert.Equal((player.PlayerID, "", fbID, "_LEVEL"), (info.player.PlayerID, PlayerPrefs.GetString("email"), PlayerPrefs.GetString("fbID"), Scene));
     }
 
     [Fact]
