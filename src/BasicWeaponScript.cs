@@ -11,10 +11,10 @@ public class BasicWeaponScript : MonoBehaviour {
     private Vector2 bulletVector;
 
     /// <summary>
-    /// Fire rate is read once at Start, so later changes to the bullet asset do not change this
-    /// weapon's rate.
+    /// Fire rate is read and the shooting loop started each time the weapon is switched on, since
+    /// switching it off stops the loop.
     /// </summary>
-    void Start()
+    void OnEnable()
     {
         //Getting fire rate from scriptable object
         fireRate = bullet.GetComponent<AmmoHolder>().bullet.fireRate;

@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// The empty Start hides the base Start, so this weapon never reads a fire rate or starts shooting.
+/// The empty Start and Update leave the base's OnEnable, so this weapon shoots as the basic one does.
 /// </summary>
 public class TripleWeaponScript : BasicWeaponScript {
 

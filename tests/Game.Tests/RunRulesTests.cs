@@ -41,13 +41,14 @@ public class RunRulesTests : GameTest
     // The managers kept across loads with the player's data, and the equipped character's prefab with its weapons.
     void Player(Player player, int powerupLevel = 1)
     {
-        Services();
+        Object.DontDestroyOnLoad(Services());
         PlayerInformation info = PlayerInformation.Instance;
         info.gameObject.AddComponent<ManagerScript>();
         (info.player, info.settings, info.icons) = (player, new PlayerSettings { SFXLevel = 1 }, new PlayersIcons { CurrentIconID = 1 });
         (info.characters, info.bullets) = (new PlayersCharacters { CurrentCharacterID = 1 }, new PlayersBullets { CurrentBulletID = 1 });
         info.powerups = new PlayerPowerups { Powerups = new[] { 3, 4 }.Select(id => new PlayerPowerup { Powerup = new Powerup { PowerupID = id }, Level = powerupLevel }).ToList() };
-        Make<AudioSource>("Music").gameObject.AddComponent<MusicController>();
+        MusicController music = Make<AudioSource>("Music").gameObject.AddComponent<MusicController>();
+        (music.mainMenuSongs, music.inGameSongs) = (new List<AudioClip> { new AudioClip() }, new List<AudioClip> { new AudioClip() });
         Bullets pellets = ScriptableObject.CreateInstance<Bullets>();
         (pellets.fireRate, pellets.speed, pellets.distance, pellets.damageMin, pellets.damageMax) = (0.5f, 6f, 3f, 2, 3);
         GameObject pellet = Prefab("Pellet", p =>
@@ -59,7 +60,7 @@ public class RunRulesTests : GameTest
         });
         buddy = ScriptableObject.CreateInstance<CharacterObject>();
         buddy.character = new Character { CharacterID = 1 };
-        buddy.charPrefab = Prefab("Buddy", p =>
+        buddy.charPrefab = Prefab("BuddyBoy_default", p =>
         {
             p.tag = "Player";
             p.AddComponent<BoxCollider2D>();
@@ -82,12 +83,11 @@ public class RunRulesTests : GameTest
         });
     }
 
-    // The level scene: its managers, the character list, the run's counters and the hub's plane that starts the run.
+    // The level scene: its managers, the characters' prefabs, the run's counters and the hub's plane that starts the run.
     void Level()
     {
         Make<GameManager>();
-        CharactersController characters = Make<CharactersController>();
-        (characters.characters, characters.characterSkins) = (new List<CharacterObject> { buddy }, new List<CharacterSkinObject>());
+        Make<CharactersController>().characterPrefabs = new List<GameObject> { buddy.charPrefab };
         level = Make<LevelManager>();
         (level.StartingPosition, level.SpeedAcceleration, level.PointsPerSecond) = (Make("Start").transform, 0f, 0f);
         gui = Make<GUIManager>();
@@ -191,7 +191,7 @@ public class RunRulesTests : GameTest
     }
 
     [Fact]
-    public void C7_named_weapon_pickup_switches_the_character_weapon_on_for_its_duration()
+    public void C7_named_weapon_pickup_switches_the_character_weapon_on_for_its_duration_each_time()
     {
         GameObject[] weapons = StartRun().GetComponentInChildren<OnCharacterWeaponsController>().inGameWeapons;
         EnemyController enemy = Enemy(3f, 100f);
@@ -205,10 +205,10 @@ public class RunRulesTests : GameTest
         Assert.False(weapons[0].activeSelf);
         PlayerLoop.Run(1f);
         Assert.Empty(Object.FindObjectsOfType<BulletMoveStraight>());
-        (Trigger<ActivateWeapon>().weaponName, Find<ActivateWeapon>().duration) = ("Triple", 2);
-        PlayerLoop.Run(1f);
-        Assert.True(weapons[1].activeSelf);
-        Assert.Empty(Object.FindObjectsOfType<BulletMoveStraight>());
+        (Trigger<ActivateWeapon>().weaponName, Find<ActivateWeapon>().duration) = ("Basic", 2);
+        PlayerLoop.Run(0.8f);
+        Assert.True(weapons[0].activeSelf);
+        Assert.NotEmpty(Object.FindObjectsOfType<BulletMoveStraight>());
     }
 
     [Theory]
@@ -235,18 +235,19 @@ public class RunRulesTests : GameTest
     public void C8_enemies_shoot_at_the_player_and_move_at_the_level_speed()
     {
         CaveRacer racer = StartRun();
-        GameObject boi = Make("ShootBoi");
-        boi.transform.position = new Vector3(10f, 0.515f);
-        boi.AddComponent<Animator>();
-        (boi.AddComponent<ShootBoi>().amountOfAnimations, boi.GetComponent<ShootBoi>().movementSpeed) = (3, 5f);
-        ShootBoiController shooter = boi.AddComponent<ShootBoiController>();
-        (shooter.shootPos, shooter.projectileSpeed) = (boi.transform, 20f);
         GameObject blast = Prefab("Blast", b => { });
-        shooter.projectile = Prefab("Aimed", p =>
+        GameObject boi = Object.Instantiate(Prefab("ShootBoi", b =>
         {
-            p.AddComponent<ShootBoiBulletController>();
-            p.AddComponent<EnemyProjectileController>().explosionPrefab = blast;
-        });
+            b.AddComponent<Animator>();
+            (b.AddComponent<ShootBoi>().amountOfAnimations, b.GetComponent<ShootBoi>().movementSpeed) = (3, 5f);
+            ShootBoiController shooter = b.AddComponent<ShootBoiController>();
+            (shooter.shootPos, shooter.projectileSpeed) = (b.transform, 20f);
+            shooter.projectile = Prefab("Aimed", p =>
+            {
+                p.AddComponent<ShootBoiBulletController>();
+                p.AddComponent<EnemyProjectileController>().explosionPrefab = blast;
+            });
+        }), new Vector3(10f, 0.515f), Quaternion.identity);
         (Make<TriBoiController>().projectile, Find<TriBoiController>().projectileSpeed) = (Prefab("Tri", p => p.AddComponent<TriBoiBulletController>()), -30f);
         GameObject group = Make("Group");
         GameObject flyer = Make("Flyer", group.transform);
@@ -272,7 +273,7 @@ public class RunRulesTests : GameTest
         (float shotX, float batX) = (aimed.position.x, bat.transform.position.x);
         PlayerLoop.Step(60);
         Assert.Equal(15f, shotX - aimed.position.x, 3);
-        Assert.Equal(-bat.Speed, bat.transform.position.x - batX, 3);
+        Assert.Equal(-bat.Speed, bat.transform.position.x - batX, 0.001f);
         Assert.True(racer != null && group.activeSelf);
         PlayerLoop.Run(0.5f);
         Assert.False(group.activeSelf);
@@ -316,20 +317,24 @@ public class RunRulesTests : GameTest
         Assert.Same(theEnd.levelupBarFrames[0], theEnd.levelFrame.sprite);
     }
 
-    [Fact]
-    public void C9_bought_revive_resumes_the_run_and_the_next_death_goes_straight_to_the_end()
+    [Theory]
+    [InlineData(false)]
+    [InlineData(true)]
+    public void C9_bought_or_video_revive_resumes_the_run_where_the_enemy_hit_and_the_next_death_goes_straight_to_the_end(bool video)
     {
-        CaveRacer racer = StartRun(1, Registered(300));
+        StartRun(1, Registered(300));
         Screens();
+        Enemy(0f, 1f);
         PlayerLoop.Step();
-        level.KillCharacter(racer);
-        revive.reviveButton.Click();
-        Assert.True(PlayerLoop.RunUntil(() => GameManager.Instance.Revived, 2f));
-        Assert.Equal((200L, 200, false), (PlayerInformation.Instance.player.Gears, Stored("Gears"), gui.GameOverScreen.activeSelf));
+        (video ? (System.Action)revive.WatchVideo : revive.reviveButton.Click)();
+        Assert.True(PlayerLoop.RunUntil(() => GameManager.Instance.Revived, 3f));
+        PlayerLoop.Run(1f);
+        long gears = video ? 300 : 200;
+        Assert.Equal((gears, (int)gears, false), (PlayerInformation.Instance.player.Gears, Stored("Gears"), gui.GameOverScreen.activeSelf));
         Assert.Equal((GameManager.GameStatus.GameInProgress, 10f, 1), (GameManager.Instance.Status, level.Speed, level.CurrentPlayableCharacters.Count));
 
+        Enemy(0f, 1f);
         PlayerLoop.Step();
-        level.KillCharacter(level.CurrentPlayableCharacters[0]);
         Assert.False(revive.gameObject.activeSelf || ad.activeSelf);
         Assert.True(PlayerLoop.RunUntil(() => theEnd.allStuff.activeInHierarchy, 2f));
     }
@@ -337,17 +342,21 @@ public class RunRulesTests : GameTest
     [Theory]
     [InlineData(true)]
     [InlineData(false)]
-    public void C9_end_screen_restarts_the_run_at_once_or_goes_back_to_the_map(bool restart)
+    public void C9_end_screen_restarts_the_run_once_the_characters_load_or_goes_back_to_the_map_and_the_music_follows(bool restart)
     {
         Player(new Player());
         SceneManager.RegisterScene("_LEVEL", Level);
         SceneManager.LoadScene("_LEVEL");
         PlayerLoop.Step(2);
+        plane.PlaneClick();
+        PlayerLoop.Run(0.5f);
+        Assert.Equal(MusicController.MusicType.InGame, MusicController.Instance.currentSongType);
         GameEndController end = Make<GameEndController>();
         (restart ? (System.Action)end.RestartLevel : end.BackToMenu)();
-        PlayerLoop.Step(3);
+        PlayerLoop.Run(0.5f);
         Assert.Equal(restart ? GameManager.GameStatus.GameInProgress : GameManager.GameStatus.BeforeGameStart, GameManager.Instance.Status);
         Assert.Equal((restart ? 1 : 0, !restart, false), (level.CurrentPlayableCharacters.Count, plane.newMap.activeSelf, PlayerInformation.Instance.restartNoMenu));
+        Assert.Equal(restart ? MusicController.MusicType.InGame : MusicController.MusicType.Menu, MusicController.Instance.currentSongType);
     }
 
     // Gears truncated after the coin multiplier: RunTests C3.

@@ -7,30 +7,20 @@ using Xunit;
 
 public class RunTests : GameTest
 {
-    // The racer as the skins' prefabs hold it, noting the actions the InputManager passes on.
-    class Racer : CaveRacer
-    {
-        public List<string> actions = new List<string>();
-        public override void MainActionStart() => actions.Add("main");
-        public override void UpStart() => actions.Add("up");
-        public override void DownStart() => actions.Add("down");
-        public override void LeftStart() => actions.Add("left");
-        public override void RightStart() => actions.Add("right");
-    }
-
     PlaneClickController plane;
     GUIManager gui;
     AudioSource sfx;
 
-    static Racer Player => (Racer)LevelManager.Instance.CurrentPlayableCharacters[0];
+    static CaveRacer Player => (CaveRacer)LevelManager.Instance.CurrentPlayableCharacters[0];
     static GameManager Game => GameManager.Instance;
 
-    // A character's prefab: tagged Player, with its shield bubble and its magnet (off until picked).
+    // A character's prefab: tagged Player, on three lanes, with its shield bubble and its magnet (off until picked).
     static GameObject RacerPrefab(string name) => Prefab(name, p =>
     {
         p.tag = "Player";
         p.AddComponent<BoxCollider2D>();
-        p.AddComponent<Racer>();
+        CaveRacer racer = p.AddComponent<CaveRacer>();
+        (racer.laneHeight, racer.topLane, racer.bottomLane) = (1.5f, 1, -1);
         BubbleController bubble = p.AddComponent<BubbleController>();
         bubble.bubble = Make("Bubble", p.transform);
         bubble.bubble.AddComponent<Animator>().runtimeAnimatorController = new RuntimeAnimatorController { animationClips = new[] { new AnimationClip { name = "bubble_start", length = 0.5f } } };
@@ -57,7 +47,8 @@ public class RunTests : GameTest
             info.powerups.Powerups.Add(new PlayerPowerup { Powerup = new Powerup { PowerupID = id }, Level = level });
         }
         info.settings = new PlayerSettings { SFXLevel = 1 };
-        Make<AudioSource>("Music").gameObject.AddComponent<MusicController>();
+        MusicController music = Make<AudioSource>("Music").gameObject.AddComponent<MusicController>();
+        (music.mainMenuSongs, music.inGameSongs) = (new List<AudioClip> { new AudioClip() }, new List<AudioClip> { new AudioClip() });
         sfx = Make<AudioSource>("Sounds");
         sfx.gameObject.AddComponent<SoundsController>();
 
@@ -116,7 +107,7 @@ public class RunTests : GameTest
     [Theory]
     [InlineData(true)]
     [InlineData(false)]
-    public void C1_plane_click_or_start_runs_the_equipped_skin_and_the_world_scrolls(bool byPlane)
+    public void C1_plane_click_or_start_runs_the_equipped_skin_to_the_in_game_music_and_the_world_scrolls(bool byPlane)
     {
         RunScene(pointsPerSecond: 20);
         Sprite cave = new Sprite { rect = new Rect(0, 0, 1000, 500) };
@@ -139,7 +130,7 @@ public class RunTests : GameTest
 
         Assert.Equal("Racer_red(Clone)", Player.gameObject.name);
         Assert.Equal(new Vector3(-5, 1, 0), Player.transform.position);
-        Assert.Equal(GameManager.GameStatus.GameInProgress, Game.Status);
+        Assert.Equal((GameManager.GameStatus.GameInProgress, MusicController.MusicType.InGame), (Game.Status, MusicController.Instance.currentSongType));
         Assert.Equal(!byPlane, plane.newMap.activeSelf);
         Assert.Equal(byPlane, plane.inGameStats.activeSelf);
         Assert.InRange(Game.Points, 20f, 30f);
@@ -163,23 +154,27 @@ public class RunTests : GameTest
         Assert.Equal(GameManager.GameStatus.BeforeGameStart, Game.Status);
     }
 
+    // Two swipes: up and down stop at the top and bottom lanes; left, right and a press leave the lane.
     [Theory]
-    [InlineData(0, 200, "up")]
-    [InlineData(0, -200, "down")]
-    [InlineData(-200, 0, "left")]
-    [InlineData(200, 0, "right")]
-    [InlineData(10, 20, "main")]
-    public void C2_a_swipe_or_a_press_on_the_swipe_zone_reaches_the_racer(float dx, float dy, string action)
+    [InlineData(0, 200, 2.5f)]
+    [InlineData(0, -200, -0.5f)]
+    [InlineData(-200, 0, 1f)]
+    [InlineData(200, 0, 1f)]
+    [InlineData(10, 20, 1f)]
+    public void C2_swipes_up_and_down_move_the_racer_a_lane_within_the_top_and_bottom(float dx, float dy, float y)
     {
         StartRun();
         Make<SwipeZone>();
         PlayerLoop.Step();
-        Input.SetTouches(new Touch { phase = TouchPhase.Began, position = new Vector2(300, 300) });
-        PlayerLoop.Step();
-        Input.SetTouches(new Touch { phase = TouchPhase.Ended, position = new Vector2(300 + dx, 300 + dy) });
-        PlayerLoop.Step();
+        for (int swipe = 0; swipe < 2; swipe++)
+        {
+            Input.SetTouches(new Touch { phase = TouchPhase.Began, position = new Vector2(300, 300) });
+            PlayerLoop.Step();
+            Input.SetTouches(new Touch { phase = TouchPhase.Ended, position = new Vector2(300 + dx, 300 + dy) });
+            PlayerLoop.Step();
+        }
 
-        Assert.Equal(new[] { action }, Player.actions);
+        Assert.Equal(new Vector3(-5, y, 0), Player.transform.position);
     }
 
     // A gear worth 3 counts 3 times the multiplier, truncated, until the multiplier's 5 s run out.
@@ -291,7 +286,9 @@ public class RunTests : GameTest
         float picked = Time.time;
         GameObject near = Place("Gear", "gear", reach - 0.5f);
         near.AddComponent<Coin>();
-        GameObject far = Place("Gear", "gear", reach + 1.5f);
+        // Out of reach on the diagonal, though inside the square around the reach.
+        GameObject far = Place("Gear", "gear", (reach + 1f) * 0.7f);
+        far.transform.position += new Vector3(0, (reach + 1f) * 0.7f);
         far.AddComponent<Coin>();
         PlayerLoop.RunUntil(() => !Player.GetComponent<MagnetPowerup>().magnetObject.activeSelf, 40f);
 

@@ -33,13 +33,23 @@ namespace MoreMountains.InfiniteRunnerEngine
         protected Coroutine _boostCoroutine;
         protected float _speedBeforeBoost;
 
-        // A restart asked by GameEndController/LevelSelector.RestartLevel skips the hub and starts the run at once.
-        protected virtual void Start()
+        // A restart asked by GameEndController/LevelSelector.RestartLevel skips the hub and starts the run once
+        // CharactersController has the equipped character from the server (its skins come last); a load to the hub
+        // fades back to the menu songs.
+        protected virtual IEnumerator Start()
         {
             if (Singleton<PlayerInformation>.Instance.restartNoMenu)
             {
                 Singleton<PlayerInformation>.Instance.restartNoMenu = false;
+                while (Singleton<CharactersController>.Instance.characterSkins.Count == 0)
+                {
+                    yield return null;
+                }
                 FindObjectOfType<PlaneClickController>().PlaneClick();
+            }
+            else if (PersistentSingleton<MusicController>.Instance.currentSongType != MusicController.MusicType.Menu)
+            {
+                PersistentSingleton<MusicController>.Instance.FadeToMenuSong();
             }
         }
 
@@ -56,9 +66,11 @@ namespace MoreMountains.InfiniteRunnerEngine
             }
         }
 
-        // Starts the run: the equipped character appears at StartingPosition and the scoring begins.
+        // Starts the run (plane, start button, restart) to the in-game songs: the equipped character appears at
+        // StartingPosition and the scoring begins.
         public virtual void StartLevelExternal()
         {
+            PersistentSingleton<MusicController>.Instance.FadeToInGameSong();
             InstantiateCharacter();
             SetSpeed(InitialSpeed);
             ResetDistance();

@@ -55,15 +55,11 @@ namespace UnityEngine
 
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => Instantiate(original, position, rotation, null);
 
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
-        {
-            T clone = (T)Clone(original, parent);
-            Transform t = clone as Transform ?? (clone as GameObject)?.transform ?? (clone as Component)?.transform;
-            if (t != null) { t.position = position; t.rotation = rotation; }
-            return clone;
-        }
+        // As in Unity, the clone is in place before its Awake and OnEnable run.
+        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object =>
+            (T)Clone(original, parent, t => { t.position = position; t.rotation = rotation; });
 
-        static Object Clone(Object original, Transform parent)
+        static Object Clone(Object original, Transform parent, Action<Transform> place = null)
         {
             if (original == null) throw new ArgumentException("The Object you want to instantiate is null.");
             GameObject sourceObject = original as GameObject ?? (original as Component)?.gameObject;
@@ -80,6 +76,7 @@ namespace UnityEngine
             foreach (var pair in map)
                 if (pair.Value is Component c) Remap(c, map);
             root.transform.SetParent(parent, false);
+            place?.Invoke(root.transform);
             PlayerLoop.Register(root, true);
             return map[original];
         }

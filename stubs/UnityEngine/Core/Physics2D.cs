@@ -14,6 +14,10 @@ namespace UnityEngine
 
         internal bool Overlaps(Vector2 center, Vector2 half) =>
             System.Math.Abs(Center.x - center.x) <= HalfSize.x + half.x && System.Math.Abs(Center.y - center.y) <= HalfSize.y + half.y;
+
+        // The distance from a point to the collider's edge, 0 inside it.
+        internal virtual float Distance(Vector2 point) =>
+            new Vector2(System.Math.Max(System.Math.Abs(Center.x - point.x) - HalfSize.x, 0f), System.Math.Max(System.Math.Abs(Center.y - point.y) - HalfSize.y, 0f)).magnitude;
     }
 
     public class BoxCollider2D : Collider2D
@@ -26,6 +30,7 @@ namespace UnityEngine
     {
         public float radius = 0.5f;
         internal override Vector2 HalfSize => new Vector2(radius * System.Math.Abs(transform.lossyScale.x), radius * System.Math.Abs(transform.lossyScale.x));
+        internal override float Distance(Vector2 point) => System.Math.Max((Center - point).magnitude - HalfSize.x, 0f);
     }
 
     public class Rigidbody2D : Component
@@ -60,6 +65,6 @@ namespace UnityEngine
         }
 
         public static Collider2D[] OverlapCircleAll(Vector2 point, float radius) =>
-            Colliders().Where(c => c.Overlaps(point, new Vector2(radius, radius))).ToArray();
+            Colliders().Where(c => c.Distance(point) <= radius).ToArray();
     }
 }
