@@ -46,12 +46,13 @@ public class WeaponController : Singleton<WeaponController>
     }
 
     /// <summary>
-    /// After waitToStart seconds removes the spray and hides the weapon.
+    /// After waitToStart seconds removes the spray and hides the weapon, which stops its shooting.
     /// </summary>
     public IEnumerator DeactivateWeapon(float waitToStart, int index)
     {
         yield return new WaitForSeconds(waitToStart);
         weapons[index].DeleteSpray();
+        weapons[index].isShooting = false;
         weapons[index].gameObject.SetActive(false);
         
         

@@ -188,6 +188,10 @@ public class RunRulesTests : GameTest
         Assert.True(gun.gameObject.activeSelf);
         PlayerLoop.Run(1.6f);
         Assert.Equal((false, 0), (gun.gameObject.activeSelf, gun.sprayTransform.childCount));
+        int fired = Object.FindObjectsOfType<Bullet1_Script>().Length;
+        PickWeapon();
+        PlayerLoop.Run(0.5f);
+        Assert.Equal((500f, fired + 1), (GameManager.Instance.Points, Object.FindObjectsOfType<Bullet1_Script>().Length));
     }
 
     [Fact]
