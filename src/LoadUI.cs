@@ -39,8 +39,9 @@ public class LoadUI : MonoBehaviour
             // The menu is hidden here and handed to TransitionToNewMenu together with newMap.
             instance.SetActive(false);
             // Later siblings draw on top, so the menu sits directly below the transition
-            // controller. For example, if the controller is at index 5, the menu goes to 4.
-            instance.transform.SetSiblingIndex(transitionController.gameObject.transform.GetSiblingIndex() - 1);
+            // controller. For example, if the controller is at index 5, the menu goes to 5 and
+            // the controller to 6.
+            instance.transform.SetSiblingIndex(transitionController.gameObject.transform.GetSiblingIndex());
             playerUI.SetActive(false);
 
             transitionController.TransitionToNewMenu(newMap, instance);
@@ -68,7 +69,7 @@ public class LoadUI : MonoBehaviour
             instance.GetComponent<RectTransform>().offsetMin = new Vector2(0, 0);
             instance.GetComponent<RectTransform>().offsetMax = new Vector2(0, 0);
             instance.SetActive(false);
-            instance.transform.SetSiblingIndex(transitionController.gameObject.transform.GetSiblingIndex() - 1);
+            instance.transform.SetSiblingIndex(transitionController.gameObject.transform.GetSiblingIndex());
             playerUI.SetActive(false);
             transitionController.TransitionToNewMenu(newMap, instance);
             MapClickAndDrag.Instance.isDragAvail = false;
@@ -93,7 +94,7 @@ public class LoadUI : MonoBehaviour
             instance.GetComponent<RectTransform>().offsetMax = new Vector2(0, 0);
 
             //If ordered last in hierarchy, loses input focus for some reason
-            instance.transform.SetSiblingIndex(transitionController.gameObject.transform.GetSiblingIndex() - 1);
+            instance.transform.SetSiblingIndex(transitionController.gameObject.transform.GetSiblingIndex());
             canQuit = false;
         }
     }
@@ -121,7 +122,7 @@ public class LoadUI : MonoBehaviour
             instance.GetComponent<RectTransform>().offsetMin = new Vector2(0, 0);
             instance.GetComponent<RectTransform>().offsetMax = new Vector2(0, 0);
             instance.SetActive(false);
-            instance.transform.SetSiblingIndex(transitionController.gameObject.transform.GetSiblingIndex() - 1);
+            instance.transform.SetSiblingIndex(transitionController.gameObject.transform.GetSiblingIndex());
             playerUI.SetActive(false);
             if (fromMenu != null)
             {
@@ -154,7 +155,7 @@ public class LoadUI : MonoBehaviour
             instance.GetComponent<RectTransform>().offsetMin = new Vector2(0, 0);
             instance.GetComponent<RectTransform>().offsetMax = new Vector2(0, 0);
             instance.SetActive(false);
-            instance.transform.SetSiblingIndex(transitionController.gameObject.transform.GetSiblingIndex() - 1);
+            instance.transform.SetSiblingIndex(transitionController.gameObject.transform.GetSiblingIndex());
             playerUI.SetActive(false);
             transitionController.TransitionToNewMenu(newMap, instance);
             MapClickAndDrag.Instance.isDragAvail = false;
@@ -180,7 +181,7 @@ public class LoadUI : MonoBehaviour
             instance.GetComponent<RectTransform>().offsetMin = new Vector2(0, 0);
             instance.GetComponent<RectTransform>().offsetMax = new Vector2(0, 0);
             instance.SetActive(true);
-            instance.transform.SetSiblingIndex(transitionController.gameObject.transform.GetSiblingIndex() - 1);
+            instance.transform.SetSiblingIndex(transitionController.gameObject.transform.GetSiblingIndex());
             playerUI.SetActive(false);
             MapClickAndDrag.Instance.isDragAvail = false;
             canQuit = false;
@@ -205,7 +206,7 @@ public class LoadUI : MonoBehaviour
             instance.GetComponent<RectTransform>().offsetMin = new Vector2(0, 0);
             instance.GetComponent<RectTransform>().offsetMax = new Vector2(0, 0);
             instance.SetActive(true);
-            instance.transform.SetSiblingIndex(transitionController.gameObject.transform.GetSiblingIndex() - 1);
+            instance.transform.SetSiblingIndex(transitionController.gameObject.transform.GetSiblingIndex());
             playerUI.SetActive(false);
             MapClickAndDrag.Instance.isDragAvail = false;
             canQuit = false;
@@ -230,7 +231,7 @@ public class LoadUI : MonoBehaviour
             instance.GetComponent<RectTransform>().offsetMin = new Vector2(0, 0);
             instance.GetComponent<RectTransform>().offsetMax = new Vector2(0, 0);
             instance.SetActive(true);
-            instance.transform.SetSiblingIndex(transitionController.gameObject.transform.GetSiblingIndex() - 1);
+            instance.transform.SetSiblingIndex(transitionController.gameObject.transform.GetSiblingIndex());
             playerUI.SetActive(false);
             MapClickAndDrag.Instance.isDragAvail = false;
             canQuit = false;
@@ -252,7 +253,7 @@ public class LoadUI : MonoBehaviour
         instance.GetComponent<RectTransform>().offsetMin = new Vector2(0, 0);
         instance.GetComponent<RectTransform>().offsetMax = new Vector2(0, 0);
         instance.SetActive(true);
-        instance.transform.SetSiblingIndex(transitionController.gameObject.transform.GetSiblingIndex() - 1);
+        instance.transform.SetSiblingIndex(transitionController.gameObject.transform.GetSiblingIndex());
         canQuit = false;
     }
 
@@ -286,7 +287,7 @@ public class LoadUI : MonoBehaviour
                 instance.GetComponent<RectTransform>().offsetMin = new Vector2(0, 0);
                 instance.GetComponent<RectTransform>().offsetMax = new Vector2(0, 0);
                 instance.SetActive(true);
-                instance.transform.SetSiblingIndex(transitionController.gameObject.transform.GetSiblingIndex() - 1);
+                instance.transform.SetSiblingIndex(transitionController.gameObject.transform.GetSiblingIndex());
                 canQuit = false;
             }
         }

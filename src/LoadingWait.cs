@@ -14,6 +14,7 @@ public class LoadingWait : MonoBehaviour
     {
         img = GetComponent<Image>();
         img.enabled = false;
+        CancelInvoke("StartLoadingIcon");
         Invoke("StartLoadingIcon", waitTime);
     }
 

@@ -35,7 +35,7 @@ public class LoginABController : MonoBehaviour
         instance.GetComponent<RectTransform>().offsetMax = new Vector2(0, 0);
 
         //If ordered last in hierarchy, loses input focus for some reason
-        instance.transform.SetSiblingIndex(transition.transform.GetSiblingIndex() - 1);
+        instance.transform.SetSiblingIndex(transition.transform.GetSiblingIndex());
 
         return instance;
     }
@@ -51,7 +51,7 @@ public class LoginABController : MonoBehaviour
         instance.GetComponent<RectTransform>().offsetMax = new Vector2(0, 0);
 
         //If ordered last in hierarchy, loses input focus for some reason
-        instance.transform.SetSiblingIndex(transition.transform.GetSiblingIndex() - 1);
+        instance.transform.SetSiblingIndex(transition.transform.GetSiblingIndex());
 
         // Only the latest landing screen is tracked; calling this again leaves the earlier one
         // untracked.
@@ -69,7 +69,7 @@ public class LoginABController : MonoBehaviour
         instance.GetComponent<RectTransform>().offsetMax = new Vector2(0, 0);
 
         //If ordered last in hierarchy, loses input focus for some reason
-        instance.transform.SetSiblingIndex(transition.transform.GetSiblingIndex() - 1);
+        instance.transform.SetSiblingIndex(transition.transform.GetSiblingIndex());
     }
 
     public GameObject SpawnNameSelectScreen()
@@ -85,7 +85,7 @@ public class LoginABController : MonoBehaviour
         instance.GetComponent<RectTransform>().offsetMax = new Vector2(0, 0);
 
         //If ordered last in hierarchy, loses input focus for some reason
-        instance.transform.SetSiblingIndex(transition.transform.GetSiblingIndex() - 1);
+        instance.transform.SetSiblingIndex(transition.transform.GetSiblingIndex());
 
         // The caller receives the instance and is responsible for removing it.
         return instance;
@@ -102,7 +102,7 @@ public class LoginABController : MonoBehaviour
         instance.GetComponent<RectTransform>().offsetMax = new Vector2(0, 0);
 
         // This uses the same slot before the transition as the other screens.
-        instance.transform.SetSiblingIndex(transition.transform.GetSiblingIndex() - 1);
+        instance.transform.SetSiblingIndex(transition.transform.GetSiblingIndex());
         // The prefab root must carry CharacterRegisterSelectControllerAB, and setup runs only
         // after parenting and ordering.
         instance.GetComponent<CharacterRegisterSelectControllerAB>().SetupCharacterSelect(username);

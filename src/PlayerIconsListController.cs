@@ -26,6 +26,8 @@ public class PlayerIconsListController : MonoBehaviour
     {
         foreach (Transform child in transform)
         {
+            // Hidden at once, so the buttons made next in this frame are the only ones found.
+            child.gameObject.SetActive(false);
             Destroy(child.gameObject);
         }
     }

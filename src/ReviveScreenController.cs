@@ -135,6 +135,9 @@ public class ReviveScreenController : MonoBehaviour
         // button.
         if (PlayerInformation.Instance.player.Gears >= GearsCost)
         {
+            // Stops the revive countdown so it cannot switch to the end screen while the purchase
+            // is sent.
+            StopAllCoroutines();
             var dict = new Dictionary<string, object>();
             dict["playerID"] = PlayerInformation.Instance.player.PlayerID;
             dict["player"] = PlayerInformation.Instance.player;

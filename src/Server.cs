@@ -57,16 +57,13 @@ public class Server : Singleton<Server>
 			ErrorPopupController.Instance.SpawnErrorPopup(post.error);
 			LogError(new Player(), "RegisterPlayer", post.error);
 		}
-        else if (post.isNetworkError)
+        else if (post.isNetworkError || post.isHttpError)
         {
 			ErrorPopupController.Instance.SpawnErrorPopup("Trouble connecting...");
 			LogError(new Player(), "RegisterPlayer", post.error);
 		}
         else
         {
-            // Only 400, 500 and transport failures are caught, so any other HTTP error status
-            // (401, 404, 503...) reaches this branch and its body is parsed as if it were a
-            // player.
             Dictionary<string, object> tempDict = (JsonConvert.DeserializeObject<Dictionary<string, object>>(post.downloadHandler.text));
 
 			returnPlayer(tempDict);
@@ -90,7 +87,7 @@ public class Server : Singleton<Server>
 			ErrorPopupController.Instance.SpawnErrorPopup(post.error);
 			LogError(new Player(), "RegisterPlayer", post.error);
 		}
-		else if (post.isNetworkError)
+		else if (post.isNetworkError || post.isHttpError)
 		{
 			ErrorPopupController.Instance.SpawnErrorPopup("Trouble connecting...");
 			LogError(new Player(), "RegisterPlayer", post.error);
@@ -120,7 +117,7 @@ public class Server : Singleton<Server>
 			ErrorPopupController.Instance.SpawnErrorPopup(post.error);
 			LogError(new Player(), "RegisterPlayer", post.error);
 		}
-		else if (post.isNetworkError)
+		else if (post.isNetworkError || post.isHttpError)
 		{
 			ErrorPopupController.Instance.SpawnErrorPopup("Trouble connecting...");
 			LogError(new Player(), "RegisterPlayer", post.error);
@@ -150,7 +147,7 @@ public class Server : Singleton<Server>
 			// instead of logging.
 			LogError(JsonConvert.DeserializeObject<Player>(JsonConvert.SerializeObject(dict["player"])), "RegisterName", post.error);
 		}
-		else if (post.isNetworkError)
+		else if (post.isNetworkError || post.isHttpError)
 		{
 			ErrorPopupController.Instance.SpawnErrorPopup("Trouble connecting...");
 			LogError(JsonConvert.DeserializeObject<Player>(JsonConvert.SerializeObject(dict["player"])), "RegisterName", post.error);
@@ -241,7 +238,7 @@ public class Server : Singleton<Server>
 			ErrorPopupController.Instance.SpawnErrorPopup(post.downloadHandler.text);
 			LogError(new Player(), "checkusername", post.error + ": " + post.downloadHandler.text);
 		}
-		else if (post.isNetworkError)
+		else if (post.isNetworkError || post.isHttpError)
 		{
 			ErrorPopupController.Instance.SpawnErrorPopup("Trouble connecting...");
 			LogError(new Player(), "checkusername", post.error);
@@ -270,7 +267,7 @@ public class Server : Singleton<Server>
 			ErrorPopupController.Instance.SpawnErrorPopup(post.downloadHandler.text);
 			LogError(new Player(), "checkusername", post.error + ": " + post.downloadHandler.text);
 		}
-		else if (post.isNetworkError)
+		else if (post.isNetworkError || post.isHttpError)
 		{
 			ErrorPopupController.Instance.SpawnErrorPopup("Trouble connecting...");
 			LogError(new Player(), "checkusername", post.error);
@@ -297,7 +294,7 @@ public class Server : Singleton<Server>
 			ErrorPopupController.Instance.SpawnErrorPopup(post.downloadHandler.text);
 			LogError(new Player(), "playerexists", post.error + ": " + post.downloadHandler.text);
 		}
-		else if (post.isNetworkError)
+		else if (post.isNetworkError || post.isHttpError)
 		{
 			ErrorPopupController.Instance.SpawnErrorPopup("Trouble connecting...");
 			LogError(new Player(), "playerexists", post.error);
@@ -324,7 +321,7 @@ public class Server : Singleton<Server>
 			ErrorPopupController.Instance.SpawnErrorPopup(post.downloadHandler.text);
 			LogError(new Player(), "checkusername", post.error + ": " + post.downloadHandler.text);
 		}
-		else if (post.isNetworkError)
+		else if (post.isNetworkError || post.isHttpError)
 		{
 			ErrorPopupController.Instance.SpawnErrorPopup("Trouble connecting...");
 			LogError(new Player(), "checkusername", post.error);
@@ -351,7 +348,7 @@ public class Server : Singleton<Server>
 			ErrorPopupController.Instance.SpawnErrorPopup(post.downloadHandler.text);
 			LogError(JsonConvert.DeserializeObject<Player>(JsonConvert.SerializeObject(dict["player"])), "GameEnd", post.error);
 		}
-		else if (post.isNetworkError)
+		else if (post.isNetworkError || post.isHttpError)
 		{
 			ErrorPopupController.Instance.SpawnErrorPopup("Trouble connecting...");
 			LogError(JsonConvert.DeserializeObject<Player>(JsonConvert.SerializeObject(dict["player"])), "GameEnd", post.error);
@@ -380,7 +377,7 @@ public class Server : Singleton<Server>
 			ErrorPopupController.Instance.SpawnErrorPopup(post.downloadHandler.text);
 			LogError(JsonConvert.DeserializeObject<Player>(JsonConvert.SerializeObject(dict["player"])), "Purchase", post.error);
 		}
-		else if (post.isNetworkError)
+		else if (post.isNetworkError || post.isHttpError)
 		{
 			ErrorPopupController.Instance.SpawnErrorPopup("Trouble connecting...");
 			LogError(JsonConvert.DeserializeObject<Player>(JsonConvert.SerializeObject(dict["player"])), "Purchase", post.error);
@@ -411,7 +408,7 @@ public class Server : Singleton<Server>
 			ErrorPopupController.Instance.SpawnErrorPopup(post.downloadHandler.text);
 			LogError(JsonConvert.DeserializeObject<Player>(JsonConvert.SerializeObject(dict["player"])), "PurchaseCharacter", post.error);
 		}
-		else if (post.isNetworkError)
+		else if (post.isNetworkError || post.isHttpError)
 		{
 			ErrorPopupController.Instance.SpawnErrorPopup("Trouble connecting...");
 			LogError(JsonConvert.DeserializeObject<Player>(JsonConvert.SerializeObject(dict["player"])), "PurchaseCharacter", post.error);
@@ -440,7 +437,7 @@ public class Server : Singleton<Server>
 			ErrorPopupController.Instance.SpawnErrorPopup(post.downloadHandler.text);
 			LogError(JsonConvert.DeserializeObject<Player>(JsonConvert.SerializeObject(dict["player"])), "PurchaseCharacterSkin", post.error);
 		}
-		else if (post.isNetworkError)
+		else if (post.isNetworkError || post.isHttpError)
 		{
 			ErrorPopupController.Instance.SpawnErrorPopup("Trouble connecting...");
 			LogError(JsonConvert.DeserializeObject<Player>(JsonConvert.SerializeObject(dict["player"])), "PurchaseCharacterSkin", post.error);
@@ -467,7 +464,7 @@ public class Server : Singleton<Server>
 			ErrorPopupController.Instance.SpawnErrorPopup(post.downloadHandler.text);
 			LogError(JsonConvert.DeserializeObject<Player>(JsonConvert.SerializeObject(dict["player"])), "PurchaseBullets", post.error);
 		}
-		else if (post.isNetworkError)
+		else if (post.isNetworkError || post.isHttpError)
 		{
 			ErrorPopupController.Instance.SpawnErrorPopup("Trouble connecting...");
 			LogError(JsonConvert.DeserializeObject<Player>(JsonConvert.SerializeObject(dict["player"])), "PurchaseBullets", post.error);
@@ -513,7 +510,7 @@ public class Server : Singleton<Server>
 			ErrorPopupController.Instance.SpawnErrorPopup(post.downloadHandler.text);
 			LogError(JsonConvert.DeserializeObject<Player>(JsonConvert.SerializeObject(dict["player"])), "UpdateSettings", post.error);
 		}
-		else if (post.isNetworkError)
+		else if (post.isNetworkError || post.isHttpError)
 		{
 			ErrorPopupController.Instance.SpawnErrorPopup("Trouble connecting...");
 			LogError(JsonConvert.DeserializeObject<Player>(JsonConvert.SerializeObject(dict["player"])), "UpdateSettings", post.error);
@@ -538,7 +535,7 @@ public class Server : Singleton<Server>
 			ErrorPopupController.Instance.SpawnErrorPopup(post.downloadHandler.text);
 			LogError(JsonConvert.DeserializeObject<Player>(JsonConvert.SerializeObject(dict["player"])), "UpdatePlayerIcon", post.error);
 		}
-		else if (post.isNetworkError)
+		else if (post.isNetworkError || post.isHttpError)
 		{
 			ErrorPopupController.Instance.SpawnErrorPopup("Trouble connecting...");
 			LogError(JsonConvert.DeserializeObject<Player>(JsonConvert.SerializeObject(dict["player"])), "UpdatePlayerIcon", post.error);
@@ -563,7 +560,7 @@ public class Server : Singleton<Server>
 			ErrorPopupController.Instance.SpawnErrorPopup(post.downloadHandler.text);
 			LogError(JsonConvert.DeserializeObject<Player>(JsonConvert.SerializeObject(dict["player"])), "BuyRevive", post.error);
 		}
-		else if (post.isNetworkError)
+		else if (post.isNetworkError || post.isHttpError)
 		{
 			ErrorPopupController.Instance.SpawnErrorPopup("Trouble connecting...");
 			LogError(JsonConvert.DeserializeObject<Player>(JsonConvert.SerializeObject(dict["player"])), "BuyRevive", post.error);

@@ -11,7 +11,10 @@ public class SoundsController : Singleton<SoundsController>
     void OnEnable()
     {
         audioPlayer = GetComponent<AudioSource>();
-        audioPlayer.volume = Singleton<PlayerInformation>.Instance.settings.SFXLevel;
+        if (Singleton<PlayerInformation>.Instance.settings != null)
+        {
+            audioPlayer.volume = Singleton<PlayerInformation>.Instance.settings.SFXLevel;
+        }
     }
 
     // Use this for initialization

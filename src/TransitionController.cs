@@ -16,7 +16,6 @@ public class TransitionController : MonoBehaviour
     public void TransitionToScene(string scene)
     {
         StartCoroutine(TransitionToSceneCoroutine(scene));
-        GetComponent<MoreMountains.InfiniteRunnerEngine.LevelSelector>().GoToLevel(scene);
     }
 
     public void TransitionToNewMenu(GameObject oldObj, GameObject newObj)
@@ -61,5 +60,6 @@ public class TransitionController : MonoBehaviour
         float animTime = animator.runtimeAnimatorController.animationClips[1].length;
 
         yield return new WaitForSeconds(animTime);
+        GetComponent<MoreMountains.InfiniteRunnerEngine.LevelSelector>().GoToLevel(sceneName);
     }
 }

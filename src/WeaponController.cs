@@ -17,6 +17,12 @@ public class WeaponController : Singleton<WeaponController>
 
     public void ActivateWeaponWithBullet(int weaponIndex, List<GameObject> bullets, float dur, float speed, float wait, Sprite spr)
     {
+        // Stops the pending timer while this weapon is still out, so the earlier pickup cannot
+        // switch off the refreshed weapon early.
+        if (weapons[weaponIndex].gameObject.activeSelf)
+        {
+            StopCoroutine(deactivatingCoroutine);
+        }
         weapons[weaponIndex].gameObject.SetActive(true);
         
         weapons[weaponIndex].StartShooting(speed, dur, wait, bullets);     
@@ -28,16 +34,14 @@ public class WeaponController : Singleton<WeaponController>
         if(weapons[weaponIndex].isShooting==true)
         {
             weapons[weaponIndex].DeleteSpray();
-            // Stops the pending timer so the earlier pickup cannot switch off the refreshed weapon
-            // early.
-            StopCoroutine(deactivatingCoroutine);
 
             // Add 500 points because player collects weapon earlier and pass hiding kind of pro
             Singleton<GameManager>.Instance.AddPoints(500);
         }
 
-        // The reference is kept so a later pickup can cancel this timer.
-        deactivatingCoroutine = DeactivateWeapon(dur,weaponIndex);
+        // The reference is kept so a later pickup can cancel this timer. The weapon stays out for
+        // its start delay and then the whole shooting duration.
+        deactivatingCoroutine = DeactivateWeapon(wait + dur,weaponIndex);
 
         weapons[weaponIndex].AddSpray();
 

@@ -13,9 +13,9 @@ public class WeaponScript : MonoBehaviour
 
     public void StartShooting(float shotSpeed, float duration, float waitToStart, List<GameObject> bullets)
     {
-        // Only a loop past its start delay counts as shooting; that loop is stopped and its spray
+        // An earlier loop, still in its start delay or already shooting, is stopped and its spray
         // cleared before the new one starts.
-        if (isShooting)
+        if (shootingCoroutine != null)
         {
             DeleteSpray();
             StopCoroutine(shootingCoroutine);

@@ -125,14 +125,14 @@ public class AccountTests : GameTest
 
     static ErrorLogEntry LastLogged() => JsonConvert.DeserializeObject<List<ErrorLogEntry>>(Backend.GetErrorLog()).Last();
 
-    // A backend that fails every request with 500.
-    static string FailingServer()
+    // A backend that fails every request with this status.
+    static string FailingServer(int status = 500)
     {
         WebApplicationBuilder builder = WebApplication.CreateSlimBuilder();
         builder.Logging.ClearProviders();
         builder.WebHost.UseUrls("http://127.0.0.1:0");
         WebApplication app = builder.Build();
-        app.Run(context => { context.Response.StatusCode = 500; return Task.CompletedTask; });
+        app.Run(context => { context.Response.StatusCode = status; return Task.CompletedTask; });
         app.StartAsync().Wait();
         return app.Urls.First() + "/";
     }
@@ -173,6 +173,7 @@ public class AccountTests : GameTest
         Find<TapToStartAB>().ClickToStart();
         Assert.Null(Find<TapToStartAB>());
         ChooseNameControllerAB names = Find<ChooseNameControllerAB>();
+        Assert.Equal(names.transform.GetSiblingIndex() + 1, Find<LoginABController>().transition.transform.GetSiblingIndex());
 
         names.displayNameInput.text = NewPlayer().UserName;
         names.OkButton.Click();
@@ -193,7 +194,8 @@ public class AccountTests : GameTest
         Assert.Equal(name, info.player.UserName);
         Assert.Equal(2, info.characters.CurrentCharacterID);
         Assert.Equal(info.player.PlayerID, PlayerPrefs.GetInt("playerID"));
-        Assert.Equal("_TUTORIAL", Scene);
+        Assert.Equal("", Scene);
+        Assert.True(PlayerLoop.RunUntil(() => Scene == "_TUTORIAL", 0.6f));
         Assert.Contains(name, Backend.GetPlayer(info.player.PlayerID));
     }
 
@@ -221,7 +223,7 @@ public class AccountTests : GameTest
         PlayerLoop.Step();
         Assert.Equal(player.UserName, info.player.UserName);
         Assert.Equal(1, info.characters.CurrentCharacterID);
-        Assert.Equal("_LEVEL", Scene);
+        Assert.True(PlayerLoop.RunUntil(() => Scene == "_LEVEL", 0.6f));
     }
 
     [Theory]
@@ -281,7 +283,7 @@ public class AccountTests : GameTest
         PlayerLoop.Step();
         Assert.Equal(email, PlayerPrefs.GetString("email"));
         Assert.Equal("secret", PlayerPrefs.GetString("password"));
-        Assert.Equal("_TUTORIAL", Scene);
+        Assert.True(PlayerLoop.RunUntil(() => Scene == "_TUTORIAL", 0.6f));
         Assert.Contains(email, Backend.GetPlayer(name));
     }
 
@@ -299,7 +301,7 @@ public class AccountTests : GameTest
         Assert.True(landing.loadingObj.activeSelf);
         PlayerLoop.Run(0.9f);
         Assert.Null(info.player);
-        Assert.True(PlayerLoop.RunUntil(() => Scene == "_LEVEL", 0.5f));
+        Assert.True(PlayerLoop.RunUntil(() => Scene == "_LEVEL", 0.7f));
         Assert.Equal(player.PlayerID, info.player.PlayerID);
     }
 
@@ -403,5 +405,26 @@ public class AccountTests : GameTest
         entry = LastLogged();
         Assert.Equal(("Purchase", player.PlayerID), (entry.Type, entry.PlayerID));
         Assert.EndsWith(" id: " + player.PlayerID, entry.Error);
+    }
+
+    [Fact]
+    public void A7_any_other_http_error_shows_trouble_connecting_and_keeps_the_player()
+    {
+        TapToStart landing = OldLoginScene();
+        LoginPopupNew popup = landing.loginPopup.GetComponent<LoginPopupNew>();
+        Find<Server>().db = FailingServer(503);
+        popup.gameObject.SetActive(true);
+        popup.chooseUsername.SetActive(true);
+        popup.characterSelect.SetActive(true);
+        PlayerLoop.Step();
+        ChooseNameController names = popup.chooseUsername.GetComponent<ChooseNameController>();
+        names.displayNameInput.text = NewName();
+        names.RegisterDisplayName();
+        popup.characterSelect.GetComponent<CharacterRegisterSelectController>().buddyBoySelectButton.Click();
+        Player player = PlayerInformation.Instance.player = NewPlayer();
+        PlayerInformation.Instance.Purchase("t1", "receipt", "gears2x", "Gears", null);
+        PlayerLoop.Step(2);
+        Assert.Equal(new[] { "Trouble connecting...", "Trouble connecting...", "Trouble connecting..." }, Errors());
+        Assert.Same(player, PlayerInformation.Instance.player);
     }
 }

@@ -376,8 +376,7 @@ public class HubTests : GameTest
         t.startDescription.GetComponentInChildren<Button>().Click();
 
         t.skipTutorialButton.GetComponent<Button>().Click();
-        PlayerLoop.Step();
-        Assert.Equal("_LEVEL", SceneManager.GetActiveScene().name);
+        Assert.True(PlayerLoop.RunUntil(() => SceneManager.GetActiveScene().name == "_LEVEL", 1.1f));
     }
 
     [Fact]

@@ -184,14 +184,18 @@ public class RunRulesTests : GameTest
         PickWeapon();
         PlayerLoop.Step(2);
         Assert.Equal((500f, 1), (GameManager.Instance.Points, gun.sprayTransform.childCount));
-        PlayerLoop.Run(6.5f);
+        PlayerLoop.Run(8.1f);
         Assert.True(gun.gameObject.activeSelf);
-        PlayerLoop.Run(1.6f);
+        PlayerLoop.Run(0.2f);
         Assert.Equal((false, 0), (gun.gameObject.activeSelf, gun.sprayTransform.childCount));
         int fired = Object.FindObjectsOfType<Bullet1_Script>().Length;
         PickWeapon();
+        PlayerLoop.Run(0.15f);
+        PickWeapon();
         PlayerLoop.Run(0.5f);
-        Assert.Equal((500f, fired + 1), (GameManager.Instance.Points, Object.FindObjectsOfType<Bullet1_Script>().Length));
+        Assert.Equal((500f, fired + 1, 1), (GameManager.Instance.Points, Object.FindObjectsOfType<Bullet1_Script>().Length, gun.sprayTransform.childCount));
+        PlayerLoop.Run(7.7f);
+        Assert.True(gun.gameObject.activeSelf);
     }
 
     [Fact]
@@ -330,6 +334,9 @@ public class RunRulesTests : GameTest
         Screens();
         Enemy(0f, 1f);
         PlayerLoop.Step();
+        // Bought or watched in the last frame before the countdown runs out.
+        Assert.True(PlayerLoop.RunUntil(() => revive.timerImage.fillAmount < 0.015f, 11f));
+        for (float due = Time.time + 0.1f; Time.time + Time.deltaTime < due;) PlayerLoop.Step();
         (video ? (System.Action)revive.WatchVideo : revive.reviveButton.Click)();
         Assert.True(PlayerLoop.RunUntil(() => GameManager.Instance.Revived, 3f));
         PlayerLoop.Run(1f);

@@ -162,6 +162,7 @@ public class ShopTests : GameTest
         PlayerLoop.Step();
         buttons = list.GetComponentsInChildren<PlayerIconButtonController>();
         Assert.Equal(new[] { "Icon BonnieBooIcon", "Icon DefaultIcon", "Icon BuddyBoyIcon" }, buttons.Select(b => b.iconImage.sprite.name));
+        Assert.Equal(new[] { "chosen", "plain", "plain" }, buttons.Select(b => b.borderImage.sprite.name));
 
         // An icon the server does not know the player owns is refused.
         buttons[1].icon = new PlayerIcon { PlayerIconID = 99 };

@@ -21,13 +21,12 @@ namespace MoreMountains.InfiniteRunnerEngine
         }
 
         /// <summary>
-        /// Can fire again while health stays at or below zero, so repeated hits on an already-dead
-        /// enemy award points each time.
+        /// A hit on an enemy that is already switched off awards nothing more.
         /// </summary>
         public void TakeDamage(float damage)
         {
             health -= damage;
-            if(health <= 0)
+            if(health <= 0 && gameObject.activeInHierarchy)
             {
                 DestroyObj();
             }

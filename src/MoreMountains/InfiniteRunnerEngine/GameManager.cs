@@ -143,14 +143,14 @@ namespace MoreMountains.InfiniteRunnerEngine
 			// if we're already incrementing the score, we stop the coroutine
 			if (_autoIncrementCoroutine!=null)
 			{
-				// Either branch leaves exactly one IncrementScore running, so repeated calls don't
-				// double the scoring rate.
+				// Either branch leaves one IncrementScore running when status is true and none when it
+				// is false, so repeated calls don't double the scoring rate.
 				StopCoroutine(_autoIncrementCoroutine);
-				_autoIncrementCoroutine = StartCoroutine(IncrementScore());
+				_autoIncrementCoroutine = status ? StartCoroutine(IncrementScore()) : null;
 			}
 			else
 			{
-				_autoIncrementCoroutine = StartCoroutine(IncrementScore());
+				_autoIncrementCoroutine = status ? StartCoroutine(IncrementScore()) : null;
 			}
 		}
 

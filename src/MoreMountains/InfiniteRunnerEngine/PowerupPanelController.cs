@@ -42,6 +42,7 @@ namespace MoreMountains.InfiniteRunnerEngine
                         powerupObjects.RemoveAt(i);
                         Destroy(powerupsList[i]);
                         powerupsList.RemoveAt((i));
+                        i--;
                     }
                 }
             }
