@@ -198,7 +198,7 @@ public class PlatformTests : GameTest
         Assert.Equal("Logged FB.AppEvent", events.Status);
         Assert.Equal("You may see results showing up at https://www.facebook.com/analytics/1234", events.LogView.lines.Last());
         var logged = FB.LoggedEvents.Last();
-        Assert.Equal((AppEventName.AchievementUnlocked, (object)"Clicked 'Log AppEvent' button"), (logged.name, logged.parameters[AppEventParameterName.Description]));
+        Assert.Equal((AppEventName.UnlockedAchievement, (object)"Clicked 'Log AppEvent' button"), (logged.name, logged.parameters[AppEventParameterName.Description]));
 
         MenuBase links = Make<AppLinks>();
         links.Click("Fetch Deferred App Link");

@@ -36,7 +36,7 @@ namespace Facebook.Unity
     public static class AppEventName
     {
         public const string ActivatedApp = "fb_mobile_activate_app";
-        public const string AchievementUnlocked = "fb_mobile_achievement_unlocked";
+        public const string UnlockedAchievement = "fb_mobile_achievement_unlocked";
     }
 
     public static class AppEventParameterName

@@ -12,7 +12,7 @@ namespace Facebook.Unity.Example
 					{                   
                         // Status text is set before the event is logged.
                         this.Status = "Logged FB.AppEvent";
-                        var cName = AppEventName.AchievementUnlocked;
+                        var cName = AppEventName.UnlockedAchievement;
                         // A null value logs the event with no numeric value attached.
                         float? value = null;
                         var desc = new Dictionary<string,object>();
