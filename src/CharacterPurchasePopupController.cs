@@ -77,7 +77,7 @@ public class CharacterPurchasePopupController : MonoBehaviour
 
 				singlePageRef.SetupPage(CharactersController.Instance.GetCharacterByID(skinObj.character.CharacterID));
 
-				GameObject thankYouPopup = Instantiate(Resources.Load<GameObject>("ThankYouPopup"))as GameObject;
+				GameObject thankYouPopup = Instantiate(Resources.Load<GameObject>("ThankYouPopup"));
 				thankYouPopup.GetComponent<ThankYouPopupController>().SetupThankYouGearShop(skinObj.character.DisplayName);
 				thankYouPopup.transform.SetParent(GameObject.Find("GameUI").transform);
 				thankYouPopup.transform.localScale = Vector3.one;
@@ -112,7 +112,7 @@ public class CharacterPurchasePopupController : MonoBehaviour
 
 				singlePageRef.SetupPage(CharactersController.Instance.GetCharacterByID(skinObj.character.CharacterID));
 
-				GameObject thankYouPopup = Instantiate(Resources.Load<GameObject>("ThankYouPopup"))as GameObject;
+				GameObject thankYouPopup = Instantiate(Resources.Load<GameObject>("ThankYouPopup"));
 				thankYouPopup.GetComponent<ThankYouPopupController>().SetupThankYouGearShop(CharactersController.Instance.GetCharacterByID(skinObj.character.CharacterID).character.DisplayName);
 				thankYouPopup.transform.SetParent(GameObject.Find("GameUI").transform);
 				thankYouPopup.transform.localScale = Vector3.one;

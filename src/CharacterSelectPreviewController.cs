@@ -153,7 +153,7 @@ public class CharacterSelectPreviewController : MonoBehaviour
 		}
 
 		GameObject previewCharObj = Instantiate(CharactersController.Instance.
-			GetCharacterSkinByID(currentSkinSelected.character.CharacterSkinID).charPreviewPrefab)as GameObject;
+			GetCharacterSkinByID(currentSkinSelected.character.CharacterSkinID).charPreviewPrefab);
 		previewCharObj.transform.SetParent(playerPreviewSection);
 		previewCharObj.transform.localScale = Vector3.one;
 		previewCharObj.transform.localPosition = Vector3.zero;

@@ -38,7 +38,7 @@ public class EnemyAnimations : MonoBehaviour {
             }
             // The enemy is deactivated when the timeline ends at its scaled speed. A 4 s asset at
             // speed 2 ends after 2 s.
-            Invoke("Destroy", (float)(GetComponent<PlayableDirector>().playableGraph.GetRootPlayable(0).GetDuration() / (float)GetComponent<PlayableDirector>().playableGraph.GetRootPlayable(0).GetSpeed()));
+            Invoke("Destroy", (float)(GetComponent<PlayableDirector>().playableGraph.GetRootPlayable(0).GetDuration() / GetComponent<PlayableDirector>().playableGraph.GetRootPlayable(0).GetSpeed()));
         }
 
         animator.speed = 1 + Singleton<LevelManager>.Instance.Speed * movementSpeed / 100;

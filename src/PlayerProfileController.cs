@@ -29,7 +29,7 @@ public class PlayerProfileController : MonoBehaviour
         iconImage.sprite = Singleton<PlayerIconsController>.Instance.GetSpriteByID(Singleton<PlayerInformation>.Instance.icons.CurrentIconID);
 
         int levelupExp = Singleton<LevelUpController>.Instance.GetNextLevelUpExpByLevel(player.Level);
-        expBarFilling.fillAmount =(float) player.Experience/(float) levelupExp;
+        expBarFilling.fillAmount = (float)player.Experience / levelupExp;
         expText.text = player.Experience.ToString("N0") + "/" + levelupExp.ToString("N0");
 
         levelText.text = player.Level.ToString("N0");

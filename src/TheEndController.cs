@@ -83,9 +83,9 @@ public class TheEndController : MonoBehaviour {
 
 			nextLevelExp = Singleton<LevelUpController>.Instance.GetNextLevelUpExpByLevel(curLevel);
 			//Set curr level up bar
-			expBar.fillAmount = (float)curExp / (float)nextLevelExp;
+			expBar.fillAmount = (float)curExp / nextLevelExp;
 			//Set the amount to go up 
-			amountToTickUp = ((float)(nextLevelExp - curExp) / (float)nextLevelExp) / (float)tickUpSeconds / 20;
+			amountToTickUp = ((float)(nextLevelExp - curExp) / nextLevelExp) / tickUpSeconds / 20;
 
 			//For total change, we start at left over 1 because we already subtracted from first level
 			levelUpRunSum++;
@@ -96,11 +96,11 @@ public class TheEndController : MonoBehaviour {
 
 				if (levelUpRunSum == newLevel)
 				{
-					amountToTickUp += ((float)newExp / (float)nextLevelExp / (float)tickUpSeconds / 20);
+					amountToTickUp += ((float)newExp / nextLevelExp / tickUpSeconds / 20);
 				}
 				else
 				{
-					amountToTickUp += 1f / (float)tickUpSeconds / 20;
+					amountToTickUp += 1f / tickUpSeconds / 20;
 				}
 			}
 
@@ -109,8 +109,8 @@ public class TheEndController : MonoBehaviour {
 
             nextLevelExp = Singleton<LevelUpController>.Instance.GetNextLevelUpExpByLevel(curLevel);
 
-            expBar.fillAmount = (float)curExp / (float)nextLevelExp;
-            amountToTickUp = ((float)(newExp - curExp) / (float)nextLevelExp) / (float)tickUpSeconds / 20;
+            expBar.fillAmount = (float)curExp / nextLevelExp;
+            amountToTickUp = ((float)(newExp - curExp) / nextLevelExp) / tickUpSeconds / 20;
         }
 
         currLevelText.text = curLevel.ToString("N0");
@@ -135,7 +135,7 @@ public class TheEndController : MonoBehaviour {
             timer += 0.05f;
         }
 
-        expBar.fillAmount = ((float)newExp / (float)nextLevelExp);
+        expBar.fillAmount = ((float)newExp / nextLevelExp);
         toNextLevelText.text = newExp.ToString("N0") + "/" + nextLevelExp.ToString("N0");
 
     }
