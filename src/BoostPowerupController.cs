@@ -11,7 +11,7 @@ public class BoostPowerupController : PickableObject
     {
         // Strength follows the level of powerup 4; if the level is outside 1 to 5, the inspector
         // values for duration and multiplier are used unchanged.
-        switch(Singleton<PlayerInformation>.Instance.powerups.Powerups.Find((r => r.Powerup.PowerupID == 4)).Level)
+        switch(Singleton<PlayerInformation>.Instance.powerups.Powerups.Find(r => r.Powerup.PowerupID == (int)Powerups.Boost).Level)
         {
             case 1:
                 duration = 5;

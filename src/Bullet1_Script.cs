@@ -17,9 +17,9 @@ public class Bullet1_Script : MonoBehaviour
 			GetComponent<UnityEngine.UI.Image>().SetNativeSize();
 		}
 
-		// Damage scales with the same powerup ID 3 level as pickup duration, e.g. level 3 gives 4
+		// Damage scales with the same gun powerup (Dash) level as pickup duration, e.g. level 3 gives 4
 		// damage; unknown levels fall back to 1.
-		switch (MoreMountains.Tools.Singleton<PlayerInformation>.Instance.powerups.Powerups.Find( a => a.Powerup.PowerupID == 3).Level)
+		switch (Singleton<PlayerInformation>.Instance.powerups.Powerups.Find( a => a.Powerup.PowerupID == (int)Powerups.Dash).Level)
         {
             case 1:
                 damage = 1;

@@ -13,11 +13,11 @@ public class InformationClickController : MonoBehaviour
 
     public void InfoClick()
     {
-        if (!MoreMountains.Tools.Singleton<MapClickAndDrag>.Instance.isDragging)
+        if (!Singleton<MapClickAndDrag>.Instance.isDragging)
         {
             playerProfile.SetActive(true);
             playerUI.SetActive(false);
-            MoreMountains.Tools.Singleton<MapClickAndDrag>.Instance.isDragAvail = false;
+            Singleton<MapClickAndDrag>.Instance.isDragAvail = false;
             // The slots are rebuilt every time the profile opens.
             slotsController.SetupSlots();
         }
@@ -31,7 +31,7 @@ public class InformationClickController : MonoBehaviour
         {
             playerProfile.SetActive(false);
             playerUI.SetActive(true);
-            MoreMountains.Tools.Singleton<MapClickAndDrag>.Instance.isDragAvail = true;
+            Singleton<MapClickAndDrag>.Instance.isDragAvail = true;
             Dictionary<string, object> powerupDict = new Dictionary<string, object>
             {
                 { "powerup1", Singleton<PlayerInformation>.Instance.powerups.Powerup1 },

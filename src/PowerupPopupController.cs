@@ -37,13 +37,13 @@ public class PowerupPopupController : MonoBehaviour
         var powerups = Singleton<PlayerInformation>.Instance.powerups;
         switch (powerupID)
         {
-            case 1:
+            case (int)Powerups.Shield:
                 // Assumes the player record holds an entry for this ID. FirstOrDefault gives null
                 // otherwise, and reading Level then throws.
-                var powObj = powerups.Powerups.FirstOrDefault(a => a.Powerup.PowerupID == powerupID);
+                var playerShield = powerups.Powerups.FirstOrDefault(a => a.Powerup.PowerupID == powerupID);
                 // Only levels 1 to 5 are handled. Any other level leaves the texts, cost and
                 // button exactly as the last popup set them.
-                switch (powObj.Level)
+                switch (playerShield.Level)
                 {
                     case 1:
                         // The cost shown is always for the level above the current one. With "N0",
@@ -111,10 +111,10 @@ public class PowerupPopupController : MonoBehaviour
                 // namePlateSprites needs four entries, with index = powerup ID - 1.
                 namePlate.sprite = namePlateSprites[0];
                 break;
-            case 2:
-                var powObj2 = powerups.Powerups.FirstOrDefault(a => a.Powerup.PowerupID == powerupID);
+            case (int)Powerups.Magnet:
+                var playerMagnet = powerups.Powerups.FirstOrDefault(a => a.Powerup.PowerupID == powerupID);
                 // Same layout as the shield case, using the magnet texts.
-                switch (powObj2.Level)
+                switch (playerMagnet.Level)
                 {
                     case 1:
                         upgradeCostText.text = powerupObj.powerup.Level2Cost.ToString("N0");
@@ -167,10 +167,10 @@ public class PowerupPopupController : MonoBehaviour
                 }
                 namePlate.sprite = namePlateSprites[1];
                 break;
-            case 3:
-                var powObj3 = powerups.Powerups.FirstOrDefault(a => a.Powerup.PowerupID == powerupID);
+            case (int)Powerups.Dash:
+                var playerGun = powerups.Powerups.FirstOrDefault(a => a.Powerup.PowerupID == powerupID);
                 // Same layout as the shield case, using the gun texts.
-                switch (powObj3.Level)
+                switch (playerGun.Level)
                 {
                     case 1:
                         upgradeCostText.text = powerupObj.powerup.Level2Cost.ToString("N0");
@@ -223,10 +223,10 @@ public class PowerupPopupController : MonoBehaviour
                 }
                 namePlate.sprite = namePlateSprites[2];
                 break;
-            case 4:
-                var powObj4 = powerups.Powerups.FirstOrDefault(a => a.Powerup.PowerupID == powerupID);
+            case (int)Powerups.Boost:
+                var playerBoost = powerups.Powerups.FirstOrDefault(a => a.Powerup.PowerupID == powerupID);
                 // Same layout as the shield case, using the boost texts.
-                switch (powObj4.Level)
+                switch (playerBoost.Level)
                 {
                     case 1:
                         upgradeCostText.text = powerupObj.powerup.Level2Cost.ToString("N0");

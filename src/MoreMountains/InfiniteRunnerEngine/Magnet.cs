@@ -11,7 +11,7 @@ namespace MoreMountains.InfiniteRunnerEngine
 
         protected override void ObjectPicked()
         {
-            PlayerPowerup powerup = Singleton<PlayerInformation>.Instance.powerups.Powerups.Find(a => a.Powerup.PowerupID == 2);
+            PlayerPowerup powerup = Singleton<PlayerInformation>.Instance.powerups.Powerups.Find(a => a.Powerup.PowerupID == (int)Powerups.Magnet);
             switch (powerup.Level)
             {
                 case 1:

@@ -16,10 +16,10 @@ namespace MoreMountains.InfiniteRunnerEngine
         public GameObject magnetObject;
         public void ShowMagnet()
         {
-            PlayerPowerups list = Singleton<PlayerInformation>.Instance.powerups;
-            // Powerup ID 2 is the magnet; if the player has no entry, Find returns null and the
+            PlayerPowerups powerups = Singleton<PlayerInformation>.Instance.powerups;
+            // If the player has no magnet entry, Find returns null and the
             // switch throws.
-            PlayerPowerup magnet = list.Powerups.Find(a => a.Powerup.PowerupID == 2);
+            PlayerPowerup magnet = powerups.Powerups.Find(a => a.Powerup.PowerupID == (int)Powerups.Magnet);
             // Levels outside 1 to 5 keep the previous radius.
             switch (magnet.Level)
             {

@@ -11,7 +11,7 @@ namespace MoreMountains.InfiniteRunnerEngine
         protected override void ObjectPicked()
         {
             int shieldNum = 0;
-            switch (Singleton<PlayerInformation>.Instance.powerups.Powerups.Find(a => a.Powerup.PowerupID == 1).Level)
+            switch (Singleton<PlayerInformation>.Instance.powerups.Powerups.Find(a => a.Powerup.PowerupID == (int)Powerups.Shield).Level)
             {
                 case 1:
                     shieldNum = 1;

@@ -25,8 +25,8 @@ namespace MoreMountains.InfiniteRunnerEngine
 		protected override void ObjectPicked()
 		{	
 			// Only levels 1 to 5 set the duration; any other level keeps the value assigned in the
-			// Inspector. Find returns null when no powerup has ID 3, so that entry must exist.
-			switch (MoreMountains.Tools.Singleton<PlayerInformation>.Instance.powerups.Powerups.Find( a => a.Powerup.PowerupID == 3).Level)
+			// Inspector. Find returns null when the player has no gun (Dash) powerup, so that entry must exist.
+			switch (Singleton<PlayerInformation>.Instance.powerups.Powerups.Find( a => a.Powerup.PowerupID == (int)Powerups.Dash).Level)
             {
                 case 1:
                     duration = 8;
@@ -47,7 +47,7 @@ namespace MoreMountains.InfiniteRunnerEngine
 			
 			// The bullet prefabs come from the player's currently selected bullet ID, so changing
 			// the selection later does not affect a weapon already firing.
-			MoreMountains.Tools.Singleton<WeaponController>.Instance.ActivateWeaponWithBullet(weaponIndex, Singleton<PlayerBulletsController>.Instance.GetBulletObjectByID(Singleton<PlayerInformation>.Instance.bullets.CurrentBulletID).bulletPrefabs, duration, speed, waitTime, sprite);
+			Singleton<WeaponController>.Instance.ActivateWeaponWithBullet(weaponIndex, Singleton<PlayerBulletsController>.Instance.GetBulletObjectByID(Singleton<PlayerInformation>.Instance.bullets.CurrentBulletID).bulletPrefabs, duration, speed, waitTime, sprite);
 		}
 	}
 }
