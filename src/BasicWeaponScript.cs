@@ -41,6 +41,6 @@ public class BasicWeaponScript : MonoBehaviour {
     {
         //This function spawns the bullet at the bullet position
         bulletVector = bulletPosition.transform.position;
-        GameObject bulletObj = Instantiate(bullet, bulletVector, Quaternion.identity);
+        Instantiate(bullet, bulletVector, Quaternion.identity);
     }
 }

@@ -24,11 +24,11 @@ public class BulletsSelectController : MonoBehaviour
     /// </summary>
     public void OnEnable()
     {
-        DeleteCharacters();
-        PopulateCharacters();
+        DeleteBullets();
+        PopulateBullets();
     }
 
-    void PopulateCharacters()
+    void PopulateBullets()
     {
         // Iterates over a copy of the controller's list.
         List<PlayerBulletObject> bObjects = new List<PlayerBulletObject>(Singleton<PlayerBulletsController>.Instance.playerBullets);
@@ -65,7 +65,7 @@ public class BulletsSelectController : MonoBehaviour
         }
     }
 
-    void DeleteCharacters()
+    void DeleteBullets()
     {
         // Destroy is deferred to the end of the frame, so old and new tiles share the parent until
         // then.

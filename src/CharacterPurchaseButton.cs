@@ -6,7 +6,7 @@ using UnityEngine.UI;
 /// </summary>
 public class CharacterPurchaseButton : MonoBehaviour
 {
-    private CharacterShopController selectController;
+    private CharacterShopController shopController;
     private Button button;
     public CharacterObject characterObject;
 
@@ -15,7 +15,7 @@ public class CharacterPurchaseButton : MonoBehaviour
     {
         button = GetComponent<Button>();
         // The shop controller must be a parent of this button, or clicks will fail.
-        selectController= transform.GetComponentInParent<CharacterShopController>();
+        shopController= transform.GetComponentInParent<CharacterShopController>();
         button.onClick.AddListener(OnButtonClick);
     }
 
@@ -27,6 +27,6 @@ public class CharacterPurchaseButton : MonoBehaviour
 
     private void OnButtonClick()
     {
-        selectController.SelectCharacter(gameObject);
+        shopController.SelectCharacter(gameObject);
     }
 }

@@ -95,15 +95,15 @@ public class CharacterSinglePageController : MonoBehaviour
 
     public void SpawnPurchasePopup(CharacterSkinObject skinObj, bool isSkin = false)
     {
-        GameObject SkinPopup = Instantiate(Resources.Load<GameObject>("CharacterPurchasePopup"));
+        GameObject purchasePopup = Instantiate(Resources.Load<GameObject>("CharacterPurchasePopup"));
         // Attaches five levels up, so this depends on the current UI hierarchy depth.
-        SkinPopup.transform.SetParent(transform.parent.parent.parent.parent.parent);
-        SkinPopup.transform.localScale = Vector3.one;
+        purchasePopup.transform.SetParent(transform.parent.parent.parent.parent.parent);
+        purchasePopup.transform.localScale = Vector3.one;
       
         // Zero offsets make the rect match its anchors exactly.
-        SkinPopup.GetComponent<RectTransform>().offsetMin = new Vector2(0, 0);
-        SkinPopup.GetComponent<RectTransform>().offsetMax = new Vector2(0, 0);
-        SkinPopup.GetComponent<CharacterPurchasePopupController>().SetupPopup(skinObj, isSkin, this);
+        purchasePopup.GetComponent<RectTransform>().offsetMin = new Vector2(0, 0);
+        purchasePopup.GetComponent<RectTransform>().offsetMax = new Vector2(0, 0);
+        purchasePopup.GetComponent<CharacterPurchasePopupController>().SetupPopup(skinObj, isSkin, this);
     }
 
 }

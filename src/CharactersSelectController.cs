@@ -34,10 +34,10 @@ public class CharactersSelectController : MonoBehaviour
         foreach (CharacterObject tChar in tempChars)
         {
             GameObject go = Instantiate(characterPrefab);
-            // found marks an owned character, foundC the equipped one; either keeps the button
-            // usable.
+            // found marks an owned character, foundCurrentChar the equipped one; either keeps the
+            // button usable.
             bool found = false;
-            bool foundC = false;
+            bool foundCurrentChar = false;
             go.GetComponent<CharacterSelectButton>().SetupCharacterSelectButton(tChar);
             go.transform.SetParent(transform);
             go.transform.localScale = Vector3.one;
@@ -55,13 +55,13 @@ public class CharactersSelectController : MonoBehaviour
             if (tChar.character.CharacterID == PlayerInformation.Instance.characters.CurrentCharacterID)
             {
                 go.GetComponent<CharacterSelectButton>().ChangeToEquippedSprite();
-                currentEquipped = go.gameObject;
-                foundC = true;
+                currentEquipped = go;
+                foundCurrentChar = true;
                 List<CharacterSkinObject> cSkins = Singleton<CharactersController>.Instance.GetOwnedSkinObjectsFromCharID(tChar.character.CharacterID);
                 selectPreviewController.SetupPreview(cSkins, tChar.character.CharacterID, go.GetComponent<CharacterSelectButton>());
             }
             // Unowned, unequipped characters are blacked out and made non-clickable.
-            if (!found && !foundC)
+            if (!found && !foundCurrentChar)
             {
                 go.GetComponent<Image>().color = new Color32(0, 0, 0, 255);
                 go.GetComponent<Button>().interactable = false;
@@ -88,15 +88,15 @@ public class CharactersSelectController : MonoBehaviour
                 prevChar.ResetSprite();
             }
         }
-        CharacterSelectButton charObject = selectedObj.GetComponent<CharacterSelectButton>();
-        if(charObject.characterObject.character.CharacterID != PlayerInformation.Instance.characters.CurrentCharacterID)
+        CharacterSelectButton selectedButton = selectedObj.GetComponent<CharacterSelectButton>();
+        if(selectedButton.characterObject.character.CharacterID != PlayerInformation.Instance.characters.CurrentCharacterID)
         {
-            charObject.ChangeToSelectedSprite();
+            selectedButton.ChangeToSelectedSprite();
         }
-        currentSelected = charObject.gameObject;
+        currentSelected = selectedButton.gameObject;
 
-        List<CharacterSkinObject> cSkins = Singleton<CharactersController>.Instance.GetOwnedSkinObjectsFromCharID(charObject.characterObject.character.CharacterID);
-        selectPreviewController.SetupPreview(cSkins, charObject.characterObject.character.CharacterID, charObject);
+        List<CharacterSkinObject> cSkins = Singleton<CharactersController>.Instance.GetOwnedSkinObjectsFromCharID(selectedButton.characterObject.character.CharacterID);
+        selectPreviewController.SetupPreview(cSkins, selectedButton.characterObject.character.CharacterID, selectedButton);
 
     }
 

@@ -48,9 +48,9 @@ public class ChooseNameController : MonoBehaviour
         };
         // The name is stored only after the server callback reports it free (true). On false the
         // player stays on this screen.
-        StartCoroutine(Server.Instance.CheckUsername(userDetails, (bool returnPlayer) =>
+        StartCoroutine(Server.Instance.CheckUsername(userDetails, (bool usernameFree) =>
         {
-            if (returnPlayer)
+            if (usernameFree)
             {// no username taken
                 // Dictionary.Add throws if "Username" is already present, so this step may succeed
                 // only once per playerDict.

@@ -61,9 +61,9 @@ public class ChooseNameControllerAB : MonoBehaviour
         };
         // A true result means the name is free. The name is passed to character select instead of
         // being stored here.
-        StartCoroutine(Server.Instance.CheckUsername(userDetails, (bool returnPlayer) =>
+        StartCoroutine(Server.Instance.CheckUsername(userDetails, (bool usernameFree) =>
         {
-            if (returnPlayer)
+            if (usernameFree)
             {// no username taken
                 // Destroy only takes effect at the end of the frame, so the screen is deactivated
                 // first to hide it at once.

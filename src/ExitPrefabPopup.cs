@@ -53,7 +53,7 @@ public class ExitPrefabPopup : MonoBehaviour {
 	{
       
 		FindObjectOfType<LoadUI>().EnableQuit();
-        pool = (GameObject.Find("Powerup_Spawner").GetComponent<MultipleObjectPooler>());
+        pool = GameObject.Find("Powerup_Spawner").GetComponent<MultipleObjectPooler>();
 		// All three slots must be filled; otherwise show an error and keep the menu open.
 		if (slotsController.HasEmptySlots() == false)
 		{

@@ -138,11 +138,11 @@ using UnityEngine;
             float startingVolume = audioPlayer.volume;
             // The volume is stepped down in 4 steps of 0.15 seconds each; for example, a starting
             // volume of 0.8 drops by 0.2 per step, taking about 0.6 seconds.
-            float waitAmount = startingVolume / 4;
+            float volumeStep = startingVolume / 4;
             do
             {
                 yield return new WaitForSeconds(0.15f);
-                audioPlayer.volume -= waitAmount;
+                audioPlayer.volume -= volumeStep;
             } while (audioPlayer.volume > 0f);
             // With a starting volume of 0 the step is 0, and the fade takes one step in each
             // direction.
@@ -151,7 +151,7 @@ using UnityEngine;
             do
             {
                 yield return new WaitForSeconds(0.15f);
-                audioPlayer.volume += waitAmount;
+                audioPlayer.volume += volumeStep;
             } while (audioPlayer.volume < startingVolume);
             audioPlayer.volume = startingVolume;
         }
@@ -161,18 +161,18 @@ using UnityEngine;
             float startingVolume = audioPlayer.volume;
             // Same fade as FadeToMenuCoroutine, switching to the in-game list instead; two
             // overlapping fades would interfere with each other.
-            float waitAmount = startingVolume / 4;
+            float volumeStep = startingVolume / 4;
             do
             {
                 yield return new WaitForSeconds(0.15f);
-                audioPlayer.volume -= waitAmount;
+                audioPlayer.volume -= volumeStep;
             } while (audioPlayer.volume > 0f);
             audioPlayer.volume = 0f;
             PlayInGameSong();
             do
             {
                 yield return new WaitForSeconds(0.15f);
-                audioPlayer.volume += waitAmount;
+                audioPlayer.volume += volumeStep;
             } while (audioPlayer.volume < startingVolume);
             audioPlayer.volume = startingVolume;
         }

@@ -58,32 +58,32 @@ public class PlayerBulletsController : Singleton<PlayerBulletsController>
     }
 
     /// <summary>
-    /// Collects every prefab whose name contains sprName; the list may be empty.
+    /// Collects every prefab whose name contains prefabName; the list may be empty.
     /// </summary>
-    public List<GameObject> GetBulletObjectsByName(string sprName)
+    public List<GameObject> GetBulletObjectsByName(string prefabName)
     {
-        List<GameObject> returnedSprite = new List<GameObject>();
-        foreach (GameObject spr in bulletPrefabs)
+        List<GameObject> matchingPrefabs = new List<GameObject>();
+        foreach (GameObject prefab in bulletPrefabs)
         {
-            if (spr.name.Contains(sprName))
+            if (prefab.name.Contains(prefabName))
             {
-                returnedSprite.Add(spr);
+                matchingPrefabs.Add(prefab);
             }
         }
-        return returnedSprite;
+        return matchingPrefabs;
     }
 
-    public List<GameObject> GetBulletPreviewObjectsByName(string sprName)
+    public List<GameObject> GetBulletPreviewObjectsByName(string prefabName)
     {
-        List<GameObject> returnedSprite = new List<GameObject>();
-        foreach (GameObject spr in bulletPreviewPrefabs)
+        List<GameObject> matchingPrefabs = new List<GameObject>();
+        foreach (GameObject prefab in bulletPreviewPrefabs)
         {
-            if (spr.name.Contains(sprName))
+            if (prefab.name.Contains(prefabName))
             {
-                returnedSprite.Add(spr);
+                matchingPrefabs.Add(prefab);
             }
         }
-        return returnedSprite;
+        return matchingPrefabs;
     }
 
     /// <summary>

@@ -74,10 +74,10 @@ public class PowerupPurchasePopupController : MonoBehaviour
     }
 
     public void ShopButtonOnClick() {
-        LoadUI _scenario = FindObjectOfType<LoadUI>();
+        LoadUI loadUI = FindObjectOfType<LoadUI>();
         // Looks up the powerups menu by its instantiated clone name, so renaming the prefab breaks
         // this lookup.
-        _scenario.SpawnGearsVaultMenu(GameObject.Find("PowerupsMenu(Clone)"), null);
+        loadUI.SpawnGearsVaultMenu(GameObject.Find("PowerupsMenu(Clone)"), null);
     }
 
     public void DestroyThisPopup() {

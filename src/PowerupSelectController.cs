@@ -20,17 +20,17 @@ public class PowerupSelectController : MonoBehaviour
 
     public void ResetPowerups(int currentNumberSlot)
     {
-        DeleteCharacters();
+        DeletePowerups();
         currentSelectedSlot = currentNumberSlot;
-        PopulateCharacters();
+        PopulatePowerups();
     }
 
-    private void PopulateCharacters()
+    private void PopulatePowerups()
     {
 
     }
 
-    private void DeleteCharacters()
+    private void DeletePowerups()
     {
         foreach (Transform child in transform)
         {

@@ -24,13 +24,13 @@ public class PowerupsController : Singleton<PowerupsController>
         }
     }
 
-    public GameObject GetPrefabByName(string sprName)
+    public GameObject GetPrefabByName(string prefabName)
     {
-        foreach (GameObject spr in powerupPrefabs)
+        foreach (GameObject prefab in powerupPrefabs)
         {
-            if (spr.name.Contains(sprName))
+            if (prefab.name.Contains(prefabName))
             {
-                return spr;
+                return prefab;
             }
         }
         return null;

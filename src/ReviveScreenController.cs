@@ -36,7 +36,7 @@ public class ReviveScreenController : MonoBehaviour
         curKilled = enemiesKilled;
         curDist = distanceTravelled;
 
-        gameObject.SetActive(true); ;
+        gameObject.SetActive(true);
 
         if (PlayerInformation.Instance.player.Gears < GearsCost)
         {

@@ -38,14 +38,14 @@ public class SingleLeaderboardController : MonoBehaviour
 
         StartCoroutine(Singleton<Server>.Instance.GetSingleTop20(dict, (Dictionary<string, object> returnDict) => {
 
-            List<Player> topTen = JsonConvert.DeserializeObject<List<Player>>(returnDict["singleLeaderboardTop20"].ToString());
+            List<Player> topPlayers = JsonConvert.DeserializeObject<List<Player>>(returnDict["singleLeaderboardTop20"].ToString());
             List<int> playerIcons = JsonConvert.DeserializeObject<List<int>>(returnDict["singleTop20PIcons"].ToString());
 
 
-            for (int i=0;i<topTen.Count;i++) {
+            for (int i=0;i<topPlayers.Count;i++) {
 
                 GameObject entry = Instantiate(entryPrefab);
-                entry.GetComponent<LeaderboardEntry>().SetupLeaderboardEntry(i + 1, topTen[i].Level.ToString("N0"), topTen[i].UserName, topTen[i].HighestScore.ToString("N0"), playerIcons[i]);
+                entry.GetComponent<LeaderboardEntry>().SetupLeaderboardEntry(i + 1, topPlayers[i].Level.ToString("N0"), topPlayers[i].UserName, topPlayers[i].HighestScore.ToString("N0"), playerIcons[i]);
                 entry.transform.parent = this.transform;
                 entry.transform.localScale = Vector3.one;
                 entry.transform.localRotation = entryPrefab.transform.localRotation;

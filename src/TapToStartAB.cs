@@ -36,7 +36,7 @@ public class TapToStartAB : MonoBehaviour
         }
         else
         {
-            GameObject nameSelectScreen = GameObject.FindObjectOfType<LoginABController>().SpawnNameSelectScreen();
+            GameObject.FindObjectOfType<LoginABController>().SpawnNameSelectScreen();
         }
 
     }

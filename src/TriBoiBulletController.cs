@@ -9,12 +9,12 @@ public class TriBoiBulletController : MonoBehaviour
     /// Shot 0 starts one unit up and tilts 13.5 degrees down, shot 1 starts one unit down and tilts
     /// 13.5 degrees up; any other value flies straight, so three calls give a spread.
     /// </summary>
-    public void StartShooting(float speed, int rand) {
+    public void StartShooting(float speed, int spreadSlot) {
         moveSpeed = speed;
-        if (rand == 0) {
+        if (spreadSlot == 0) {
             transform.position += new Vector3(0, 1);
             transform.eulerAngles = new Vector3(transform.eulerAngles.x, transform.eulerAngles.y, transform.eulerAngles.z - 13.5f);
-        } else if (rand == 1) {
+        } else if (spreadSlot == 1) {
             transform.position += new Vector3(0, -1);
             transform.eulerAngles = new Vector3(transform.eulerAngles.x, transform.eulerAngles.y, transform.eulerAngles.z + 13.5f);
         }

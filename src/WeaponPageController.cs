@@ -15,7 +15,7 @@ public class WeaponPageController : MonoBehaviour
     public Button rightPageButton;
 
     List<PlayerBulletObject> localWeapons;
-    int leftPageCharacterIndex;
+    int leftPageWeaponIndex;
     public GameObject singlePagePrefab;
 
     private void OnEnable()
@@ -30,23 +30,23 @@ public class WeaponPageController : MonoBehaviour
         {
             Destroy(child.gameObject);
         }
-        GameObject wLPage = Instantiate(singlePagePrefab);
-        wLPage.transform.SetParent(leftPageLocation);
-        wLPage.transform.localPosition = Vector3.zero;
-        wLPage.transform.localScale = Vector3.one;
+        GameObject leftPage = Instantiate(singlePagePrefab);
+        leftPage.transform.SetParent(leftPageLocation);
+        leftPage.transform.localPosition = Vector3.zero;
+        leftPage.transform.localScale = Vector3.one;
         // Needs at least two available weapons, otherwise indexing throws.
-        wLPage.GetComponent<WeaponSinglePageController>().SetupPage(localWeapons[0]);
+        leftPage.GetComponent<WeaponSinglePageController>().SetupPage(localWeapons[0]);
         foreach (Transform child in rightPageLocation)
         {
             Destroy(child.gameObject);
         }
-        GameObject wRPage = Instantiate(singlePagePrefab);
-        wRPage.transform.SetParent(rightPageLocation);
-        wRPage.transform.localPosition = Vector3.zero;
-        wRPage.transform.localScale = Vector3.one;
-        wRPage.GetComponent<WeaponSinglePageController>().SetupPage(localWeapons[1]);
+        GameObject rightPage = Instantiate(singlePagePrefab);
+        rightPage.transform.SetParent(rightPageLocation);
+        rightPage.transform.localPosition = Vector3.zero;
+        rightPage.transform.localScale = Vector3.one;
+        rightPage.GetComponent<WeaponSinglePageController>().SetupPage(localWeapons[1]);
 
-        leftPageCharacterIndex = 0;
+        leftPageWeaponIndex = 0;
 
         // Clears the listeners so repeated enables don't stack duplicate handlers.
         leftPageButton.onClick.RemoveAllListeners();
@@ -59,7 +59,7 @@ public class WeaponPageController : MonoBehaviour
         rightPageLocation.gameObject.SetActive(true);
         // The next button appears only if a weapon lies past the current pair, e.g. 5 weapons at
         // index 0 gives 2 < 5.
-        if (leftPageCharacterIndex + 2 < localWeapons.Count)
+        if (leftPageWeaponIndex + 2 < localWeapons.Count)
             rightPageButton.gameObject.SetActive(true);
         else
             rightPageButton.gameObject.SetActive(false);
@@ -67,23 +67,23 @@ public class WeaponPageController : MonoBehaviour
 
     public void ToNextPage()
     {
-        if (leftPageCharacterIndex + 2 < localWeapons.Count)
+        if (leftPageWeaponIndex + 2 < localWeapons.Count)
         {
-            leftPageLocation.GetComponentInChildren<WeaponSinglePageController>().SetupPage(localWeapons[leftPageCharacterIndex + 2]);
+            leftPageLocation.GetComponentInChildren<WeaponSinglePageController>().SetupPage(localWeapons[leftPageWeaponIndex + 2]);
             // With an odd count, the last pair has one weapon and the right page is hidden, e.g. 5
             // weapons: index 4 alone.
-            if (leftPageCharacterIndex + 2 == localWeapons.Count - 1)
+            if (leftPageWeaponIndex + 2 == localWeapons.Count - 1)
             {
                 rightPageLocation.gameObject.SetActive(false);
             }
             else
             {
-                rightPageLocation.GetComponentInChildren<WeaponSinglePageController>().SetupPage(localWeapons[leftPageCharacterIndex + 3]);
+                rightPageLocation.GetComponentInChildren<WeaponSinglePageController>().SetupPage(localWeapons[leftPageWeaponIndex + 3]);
                 rightPageLocation.gameObject.SetActive(true);
             }
-            leftPageCharacterIndex += 2;
+            leftPageWeaponIndex += 2;
 
-            if (leftPageCharacterIndex + 2 < localWeapons.Count)
+            if (leftPageWeaponIndex + 2 < localWeapons.Count)
                 rightPageButton.gameObject.SetActive(true);
             else
                 rightPageButton.gameObject.SetActive(false);
@@ -98,12 +98,12 @@ public class WeaponPageController : MonoBehaviour
         rightPageLocation.gameObject.SetActive(true);
         rightPageButton.gameObject.SetActive(true);
 
-        if (leftPageCharacterIndex > 0)
+        if (leftPageWeaponIndex > 0)
         {
-            leftPageLocation.GetComponentInChildren<WeaponSinglePageController>().SetupPage(localWeapons[leftPageCharacterIndex - 2]);
-            rightPageLocation.GetComponentInChildren<WeaponSinglePageController>().SetupPage(localWeapons[leftPageCharacterIndex - 1]);
-            leftPageCharacterIndex -= 2;
-            if (leftPageCharacterIndex > 0)
+            leftPageLocation.GetComponentInChildren<WeaponSinglePageController>().SetupPage(localWeapons[leftPageWeaponIndex - 2]);
+            rightPageLocation.GetComponentInChildren<WeaponSinglePageController>().SetupPage(localWeapons[leftPageWeaponIndex - 1]);
+            leftPageWeaponIndex -= 2;
+            if (leftPageWeaponIndex > 0)
                 leftPageButton.gameObject.SetActive(true);
             else
                 leftPageButton.gameObject.SetActive(false);

@@ -216,16 +216,16 @@ namespace MoreMountains.InfiniteRunnerEngine
 
 			// A multiplier of exactly 1 means no coin boost is running; this must be read before
 			// the multiplier is overwritten.
-			bool powerupActive = false;
+			bool noBoostRunning = false;
 
 			if(CoinMultiplier == 1)
-				powerupActive = true;
+				noBoostRunning = true;
 
 			CoinMultiplier = coinMult;
 			// The panel entry key includes the multiplier value, e.g. "coinmultiplier2".
 			Singleton<PowerupPanelController>.Instance.AddPowerup(sprite, PowerupPanelController.PowerupType.CoinMultiplier, dur, false, "coinmultiplier" + coinMult);
 
-			if(powerupActive)
+			if(noBoostRunning)
 				StartCoroutine ("ResetCoinMultiplier", dur);
 			else
 			{

@@ -41,7 +41,7 @@ namespace MoreMountains.InfiniteRunnerEngine
                     {
                         powerupObjects.RemoveAt(i);
                         Destroy(powerupsList[i]);
-                        powerupsList.RemoveAt((i));
+                        powerupsList.RemoveAt(i);
                         i--;
                     }
                 }
@@ -96,7 +96,7 @@ namespace MoreMountains.InfiniteRunnerEngine
                 {
                     powerupObjects.RemoveAt(i);
                     Destroy(powerupsList[i]);
-                    powerupsList.RemoveAt((i));
+                    powerupsList.RemoveAt(i);
                 }
             }
         }
