@@ -196,7 +196,7 @@ public class PlatformTests : GameTest
         MenuBase events = Make<AppEvents>();
         events.Click("Log FB App Event");
         Assert.Equal("Logged FB.AppEvent", events.Status);
-        Assert.Equal("You may see results showing up at https://www.facebook.com/analytics/1234", events.LogView.lines.Last());
+        Assert.Equal("You may see results showing up at https://www.facebook.com/analytics/1234", LogView.lines.Last());
         var logged = FB.LoggedEvents.Last();
         Assert.Equal((AppEventName.UnlockedAchievement, (object)"Clicked 'Log AppEvent' button"), (logged.name, logged.parameters[AppEventParameterName.Description]));
 

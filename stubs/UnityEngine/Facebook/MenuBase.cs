@@ -5,11 +5,11 @@ using UnityEngine;
 
 namespace Facebook.Unity.Example
 {
-    public class LogView
+    public static class LogView
     {
-        public readonly List<string> lines = new List<string>();
+        public static readonly List<string> lines = new List<string>();
 
-        public void AddLog(string log) => lines.Add(log);
+        public static void AddLog(string log) => lines.Add(log);
     }
 
     public abstract class MenuBase : MonoBehaviour
@@ -18,7 +18,6 @@ namespace Facebook.Unity.Example
 
         public string Status { get; protected set; } = "Ready";
         public string LastResponse { get; protected set; } = "";
-        public LogView LogView { get; } = new LogView();
 
         protected abstract void GetGui();
 

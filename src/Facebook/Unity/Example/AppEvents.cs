@@ -23,7 +23,7 @@ namespace Facebook.Unity.Example
                             desc
                         );                    
                         // The analytics link is built from the configured app id.
-                        this.LogView.AddLog("You may see results showing up at https://www.facebook.com/analytics/" + FB.AppId);
+                        LogView.AddLog("You may see results showing up at https://www.facebook.com/analytics/" + FB.AppId);
 					}
 			}
 		}
