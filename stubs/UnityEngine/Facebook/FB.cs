@@ -95,6 +95,7 @@ namespace Facebook.Unity
             hideUnity = null;
             accessToken = null;
             LoggedEvents.Clear();
+            Example.LogView.lines.Clear();
         }
     }
 }
