@@ -17,8 +17,7 @@ namespace MoreMountains.InfiniteRunnerEngine
         public void ShowMagnet()
         {
             PlayerPowerups powerups = Singleton<PlayerInformation>.Instance.powerups;
-            // If the player has no magnet entry, Find returns null and the
-            // switch throws.
+            // If the player has no magnet entry, Find returns null and the switch throws.
             PlayerPowerup magnet = powerups.Powerups.Find(a => a.Powerup.PowerupID == (int)Powerups.Magnet);
             // Levels outside 1 to 5 keep the previous radius.
             switch (magnet.Level)
